@@ -1,0 +1,209 @@
+using System;
+using System.Data;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using WSClassLibrary;
+
+namespace EvvaTia
+{
+	/// <summary>
+	/// Summary description for EditUserGroupsPage.
+	/// </summary>
+	public class EditUserGroupsPage : System.Web.UI.Page
+	{
+		// Set backEndMode to 1 for enabling Edit, Insert and Delete operations
+		// Default value set to 0 for Read Only
+		public int backEndMode = 0;
+		public WSClassLibrary.wsDatabaseWebService wsdb = new wsDatabaseWebService();
+
+		protected System.Web.UI.WebControls.DataGrid DataGrid1;
+		protected System.Web.UI.HtmlControls.HtmlTable HtmlTable1;
+		protected System.Web.UI.HtmlControls.HtmlTable HtmlTable2;
+		protected System.Web.UI.WebControls.Label reval5;
+		protected System.Web.UI.WebControls.RequiredFieldValidator Requiredfieldvalidator1;
+		protected System.Web.UI.WebControls.RequiredFieldValidator Requiredfieldvalidator2;
+		protected System.Web.UI.WebControls.RequiredFieldValidator Requiredfieldvalidator3;
+		protected System.Web.UI.WebControls.RegularExpressionValidator Regularexpressionvalidator1;
+		protected System.Web.UI.WebControls.RegularExpressionValidator Regularexpressionvalidator2;
+		protected System.Web.UI.WebControls.TextBox Textbox3;
+		protected System.Web.UI.WebControls.TextBox Textbox4;
+		protected System.Web.UI.WebControls.TextBox TextboxAN;
+		protected System.Web.UI.WebControls.DropDownList dd_tb4;
+
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+
+			wmxSetBackEndMode(wsdb.wmxGetSecurityEnvironment().BackEndMode);
+
+			try
+			{
+				wmxOnInitContext(this);
+			}
+			catch (Exception ex)
+			{
+				wmxShowInfoAuth();
+				wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, (Button) null);
+			}
+		}
+		// Sets the Back End Mode
+		public void wmxSetBackEndMode(int mode)
+		{
+			backEndMode = mode;
+		}
+		// Context Control
+		public WSClassLibrary.ReportSecurityInfo wmxOnInitContext(EditUserGroupsPage ths)
+		{
+			WSClassLibrary.ReportSecurityInfo wmxReportSecurity = wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
+
+			if (wmxReportSecurity.b_allowed == false)
+			{
+				ths.wmxShowInfoAuth();
+				return wmxReportSecurity;
+			}
+
+			if (!ths.Page.IsPostBack) // if 1st time
+			{
+				ths.BindDataGrid();
+			}
+			return wmxReportSecurity;
+		}
+		// Show user not allowed or no delete/change records permissions html info
+		public void wmxShowInfoAuth()
+		{
+			HtmlTable1.Visible = false;
+			reval5.Text = "<font color=red><i><b>Usuario no autorizado o sin nivel de permiso<br/>suficiente para realizar esta operación<br/></b></i></font>";
+			HtmlTable2.Visible = true;
+		}
+		// Show licence limit exceeded html info
+		public void wmxShowSecurityInfo()
+		{
+			HtmlTable1.Visible = false;
+			reval5.Text = "<font color=red><i><b>Excede el número de grupos de usuarios permitido por la licencia<br/>Operación deshabilitada<br/></b></i></font>";
+			HtmlTable2.Visible = true;
+		}
+		// Bind data to datagrid.
+		protected void BindDataGrid() 
+		{
+			DataGrid1.DataSource = wsdb.wmGetUserGroupsDataTable();
+			DataGrid1.DataBind();
+			DataTable dtb = wsdb.wmxGetDropDownDataTable("gu_seguridad");
+			dd_tb4.DataSource = dtb;
+			dd_tb4.DataBind();
+		}
+		// Returns report security levels table
+		public DataTable wmxGetReportSecurityLevels() 
+		{
+			return wsdb.wmxGetDropDownDataTable("gu_seguridad");
+		}
+		// Returns report security level
+		public string wmxGetReportSecurityLevel(string report_security) 
+		{
+			return wsdb.wmxGetReportSecurityLevelString(report_security);
+		}
+		// When the user clicks the "add" link button, we add a new row
+		// via the web service method wmUserGroupsInsertDataRow()
+		protected void DoAddDataRow(Object sender, EventArgs e) 
+		{
+			if (backEndMode == 0)
+			{
+				wmxShowInfoAuth();
+				return;
+			}
+
+			if (wsdb.wmxCheckSystemSecurityInfo(4))
+			{
+				wmxShowSecurityInfo();
+				return;
+			}
+
+			// Make sure the values are valid before inserting the row.
+			if (IsAddNameValid()) 
+			{
+				HtmlTable2.Visible = false;
+				string ngrp = dd_tb4.SelectedValue.Trim();
+				wsdb.wmUserGroupsInsertDataRow(Textbox3.Text.Trim(), ngrp);
+				Textbox3.Text = "";
+				BindDataGrid();
+			}
+		}
+		// Check for page validation.
+		private bool IsAddNameValid() 
+		{
+			HtmlTable2.Visible = true;
+			Requiredfieldvalidator1.Validate();
+			Requiredfieldvalidator2.Validate();
+			Regularexpressionvalidator1.Validate();
+			return(Requiredfieldvalidator1.IsValid && Requiredfieldvalidator2.IsValid && Regularexpressionvalidator1.IsValid);
+		}
+		// Called on OnItemCommand.
+		protected void DataGrid1_ItemCommand(Object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e)
+		{
+			if (backEndMode == 0)
+			{
+				wmxShowInfoAuth();
+				return;
+			}
+			switch(e.CommandName)
+			{
+				case "Delete":
+					Literal Literal1 = (Literal) e.Item.FindControl("Literal1");
+					wsdb.wmUserGroupsDeleteDataRow(Literal1.Text);
+					BindDataGrid();
+					break;
+			}
+		}
+		
+		// Called on OnEditCommand.
+		protected void DataGrid1_EditCommand(Object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e) 
+		{
+			try
+			{
+				if (backEndMode == 0)
+				{
+					wmxShowInfoAuth();
+				}
+				else
+				{
+					HtmlTable1.Visible = false;
+					HtmlTable2.Visible = false;
+					DataGrid1.EditItemIndex = e.Item.ItemIndex;
+					BindDataGrid();
+				}
+			}
+			catch (Exception ex)
+			{
+				string tsh_code = "29";
+				string tsh_info = "El nivel de seguridad configurado no está permitido [Indefinido]" + "<br/>" + "Seleccione de la lista un nivel de seguridad válido." + "<br/>" + "<br/>" + ex.Message;
+				wsdb.wmxShowTSHInfo(tsh_code, tsh_info);
+			}
+		}
+
+		// Called on OnUpdateCommand.
+		protected void DataGrid1_UpdateCommand(Object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e) 
+		{
+
+			if (backEndMode == 0)
+			{
+				wmxShowInfoAuth();
+				return;
+			}
+			Literal lit0= (Literal) e.Item.FindControl("Literal1");
+			DropDownList dd0 = (DropDownList) e.Item.FindControl("ddNS");
+			wsdb.wmUserGroupsUpdateDataRow(lit0.Text.Trim(), dd0.SelectedValue.Trim());
+			HtmlTable1.Visible = true;
+			DataGrid1.EditItemIndex = -1;
+			BindDataGrid();
+		}
+
+		// Called on OnCancelCommand.
+		protected void DataGrid1_CancelCommand(Object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e) 
+		{
+			HtmlTable1.Visible = true;
+			DataGrid1.EditItemIndex = -1;
+			BindDataGrid();
+		}
+	}
+}

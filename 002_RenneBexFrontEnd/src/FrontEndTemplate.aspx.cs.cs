@@ -1,0 +1,11 @@
+namespace RenneBexFrontEnd
+{
+  using System.Web;
+  using System.Web.Security;
+  using System.Web.UI;
+  using System.Web.UI.WebControls;
+  using System.Web.UI.HtmlControls;
+  
+  public class FrontEndTemplate : System.Web.UI.Page {
+  }
+}
