@@ -44,7 +44,7 @@ namespace EvvaTia {
       this.backEndMode = mode;
     }
 		public ReportSecurityInfo wmxOnInitContext(CreateTablesPage ths) {
-			ReportSecurityInfo rsi = null; 
+			ReportSecurityInfo rsi = new ReportSecurityInfo(); 
 			rsi = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
       if( rsi.b_allowed == false ) { 
         ths.wmxShowInfoAuth();

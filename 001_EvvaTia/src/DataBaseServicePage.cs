@@ -35,7 +35,7 @@ namespace EvvaTia
 		public ReportSecurityInfo velrozaOnInitContext(DataBaseServicePage ths) {
 			ReportSecurityInfo ret = default(ReportSecurityInfo);
 			try {
-				ret = this.wsdb.velrozaGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
+				ret = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 				if (!ret.b_allowed) {
 					ths.velrozaShowInfoAuth();
 					return ret;
@@ -197,14 +197,14 @@ namespace EvvaTia
 				string commandParams = "/C " + setupPath + "\\setup\\scripts\\backup\\nexocdx_backup_db.bat " + backupFullPath;
 				string commandWorkDir = setupPath + "\\setup\\scripts\\backup";
 				MiroVo.ComponentInterfaceProcess nwProcess = new MiroVo.ComponentInterfaceProcess();
-				nwProcess.velrozaOpenWithShellStartInfo(commandName, commandParams, commandWorkDir);
+				nwProcess.wmxOpenWithShellStartInfo(commandName, commandParams, commandWorkDir);
 				done = true;
 			} catch (Exception ex) {
 				Response.Write("<font color='#cc0000'><b>#tsh_info[44]:</b><br/>" + ex.Message + "</font>");
 			} finally {
 				string entity = "backup_db";
 				string fileName = backupFullPath;
-				wsdb.velrozaWriteLog(entity, fileName);
+				wsdb.wmxWriteLog(entity, fileName);
 				backup_Result(backupFullPath, done);
 			}
 		} 
@@ -285,14 +285,14 @@ namespace EvvaTia
 				string commandParams = "/C " + setupPath + "\\setup\\scripts\\backup\\nexocdx_update_db.bat " + updateFullPath;
 				string commandWorkDir = setupPath + "\\setup\\scripts\\backup";
 				MiroVo.ComponentInterfaceProcess nwProcess = new MiroVo.ComponentInterfaceProcess();
-				nwProcess.velrozaOpenWithShellStartInfo(commandName, commandParams, commandWorkDir);
+				nwProcess.wmxOpenWithShellStartInfo(commandName, commandParams, commandWorkDir);
 				done = true;
 			} catch (Exception ex) {
 				Response.Write("<font color='#cc0000'><b>#tsh_info[44]:</b><br/>" + ex.Message + "</font>");
 			} finally {
 				string entity = "update_db";
 				string fileName = updateFullPath;
-				wsdb.velrozaWriteLog(entity, fileName);
+				wsdb.wmxWriteLog(entity, fileName);
 				update_Result(updateFullPath, done);
 			}			
 		}
@@ -345,14 +345,14 @@ namespace EvvaTia
 				string commandParams = "/C " + setupPath + "\\setup\\scripts\\backup\\nexocdx_restore_db.bat " + restoreFullPath;
 				string commandWorkDir = setupPath + "\\setup\\scripts\\backup";
 				MiroVo.ComponentInterfaceProcess nwProcess = new MiroVo.ComponentInterfaceProcess();
-				nwProcess.velrozaOpenWithShellStartInfo(commandName, commandParams, commandWorkDir);
+				nwProcess.wmxOpenWithShellStartInfo(commandName, commandParams, commandWorkDir);
 				done = true;
 			} catch (Exception ex) {
 				Response.Write("<font color='#cc0000'><b>#tsh_info[44]:</b><br/>" + ex.Message + "</font>");
 			} finally {
 				string entity = "restore_db";
 				string fileName = restoreFullPath;
-				wsdb.velrozaWriteLog(entity, fileName);
+				wsdb.wmxWriteLog(entity, fileName);
 				restore_Result(restoreFullPath, done);
 			}
 		}

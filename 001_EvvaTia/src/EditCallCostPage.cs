@@ -35,12 +35,12 @@ namespace EvvaTia
 		protected override void OnInit(EventArgs e) {
 			base.OnInit(e);
 			
-			this.velrozaSetBackEndMode(this.wsdb.velrozaGetSecurityEnvironment().BackEndMode);
+			this.velrozaSetBackEndMode(this.wsdb.wmxGetSecurityEnvironment().BackEndMode);
 			try {
 				this.velrozaOnInitContext(this);
 			} catch (Exception ex) {
 				this.velrozaShowInfoAuth();
-				this.wsdb.velrozaBackEndResponseSecurityInfo(false, ex.Message, null);
+				this.wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, null);
 			}
 		}
 		
@@ -49,7 +49,7 @@ namespace EvvaTia
 		}
 
 		public ReportSecurityInfo velrozaOnInitContext(EditCallCostPage ths) {
-			ReportSecurityInfo ret = this.wsdb.velrozaGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
+			ReportSecurityInfo ret = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 			if (!ret.b_allowed) {
 				ths.velrozaShowInfoAuth();
 				return ret;

@@ -43,7 +43,7 @@ namespace EvvaTia {
       this.backEndMode = mode;
     }
 		public ReportSecurityInfo wmxOnInitContext(EditDestinosLocPage ths) {
-			ReportSecurityInfo rsi = null; 
+			ReportSecurityInfo rsi = new ReportSecurityInfo(); 
 			rsi = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
       if( rsi.b_allowed == false ) { 
         ths.wmxShowInfoAuth();

@@ -31,12 +31,12 @@ namespace EvvaTia {
 		protected override void OnInit(EventArgs e) {
 			base.OnInit(e);
 
-			this.velrozaSetBackEndMode(this.wsdb.velrozaGetSecurityEnvironment().BackEndMode);
+			this.velrozaSetBackEndMode(this.wsdb.wmxGetSecurityEnvironment().BackEndMode);
 			try {
 				this.velrozaOnInitContext(this);
 			} catch (Exception ex) {
 				this.velrozaShowInfoAuth();
-				this.wsdb.velrozaBackEndResponseSecurityInfo(false, ex.Message, null);
+				this.wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, null);
 			}
 		}
 
@@ -45,7 +45,7 @@ namespace EvvaTia {
 		}
 
 		public ReportSecurityInfo velrozaOnInitContext(EditReportSecurityPage ths) {
-			ReportSecurityInfo ret = this.wsdb.velrozaGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
+			ReportSecurityInfo ret = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 			if (!ret.b_allowed) {
 				ths.velrozaShowInfoAuth();
 				return ret;
@@ -74,19 +74,19 @@ namespace EvvaTia {
 		}
 		
 		protected void BindDataGrid() {
-			DataGrid1.DataSource = wsdb.velrozaGetReportSecurityDataTable();
+			DataGrid1.DataSource = wsdb.wmxGetReportSecurityDataTable();
 			DataGrid1.DataBind();
 			dd_tb4.DataSource = velrozaGetReportSecurityLevels();
 			dd_tb4.DataBind();
 		}
 		
 		public DataTable velrozaGetReportSecurityLevels() {
-			DataTable dataTable = wsdb.velrozaGetDropDownDataTable("gu_seguridad");
+			DataTable dataTable = wsdb.wmxGetDropDownDataTable("gu_seguridad");
 			return dataTable;
 		}
 
 		public string velrozaGetReportSecurityLevel(string report_security) {
-			string ret = wsdb.velrozaGetReportSecurityLevelString(report_security);
+			string ret = wsdb.wmxGetReportSecurityLevelString(report_security);
 			return ret;
 		}
 
@@ -96,7 +96,7 @@ namespace EvvaTia {
 				return;
 			}
 			
-			if (this.wsdb.velrozaCheckSystemSecurityInfo(4)) {
+			if (this.wsdb.wmxCheckSystemSecurityInfo(4)) {
 				this.velrozaShowSecurityInfo();
 				return;
 			}
@@ -104,7 +104,7 @@ namespace EvvaTia {
 			if (this.IsAddNameValid()) {
 				this.HtmlTable2.Visible = false;
 				string report_security = this.dd_tb4.SelectedValue.Trim();
-				wsdb.velrozaReportSecurityInsertDataRow(this.Textbox3.Text.Trim(), report_security);
+				wsdb.wmxReportSecurityInsertDataRow(this.Textbox3.Text.Trim(), report_security);
 				
 				this.Textbox3.Text = "";
 				
@@ -133,7 +133,7 @@ namespace EvvaTia {
 			if (e.CommandName == "Delete") {
 				Literal gView = (Literal)e.Item.FindControl("Literal1");
 			
-				wsdb.velrozaReportSecurityDeleteDataRow(gView.Text);
+				wsdb.wmxReportSecurityDeleteDataRow(gView.Text);
 				
 				BindDataGrid();
 			}
@@ -156,7 +156,7 @@ namespace EvvaTia {
 				String info = "El nivel de seguridad configurado no está permitido [Indefinido]" +
 					"<br/>Seleccione de la lista un nivel de seguridad válido." +
 					"<br/><br/>" + ex.Message;
-				wsdb.velrozaShowTSHInfo(tsh,info);
+				wsdb.wmxShowTSHInfo(tsh,info);
 			}
 		}
 		
@@ -169,7 +169,7 @@ namespace EvvaTia {
 			Literal report_name = (Literal)e.Item.FindControl("Literal1");
 			DropDownList report_security = (DropDownList)e.Item.FindControl("ddNS");
 
-			wsdb.velrozaReportSecurityUpdateDataRow(report_name.Text.Trim(),report_security.SelectedValue.Trim());
+			wsdb.wmxReportSecurityUpdateDataRow(report_name.Text.Trim(),report_security.SelectedValue.Trim());
 															  
 			this.HtmlTable1.Visible = true;
 			this.DataGrid1.EditItemIndex = -1;	

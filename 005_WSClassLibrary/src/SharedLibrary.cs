@@ -4,8 +4,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Security.Principal;
-using com.gallaza.nexo;
-using com.gallaza.client;
 
 namespace WSClassLibrary
 {
@@ -257,6 +255,19 @@ namespace WSClassLibrary
 	{
 		public static bool hardlockDetected;
 	}	
+	#endregion
+
+    #region public class wsDateTime
+    // A call's date (dd/MM/yyyy) and time (HH:mm:ss), as the cost queries format them, read as one DateTime
+    public class wsDateTime
+	{
+		public DateTime datetime;
+
+		public wsDateTime(string date, string time)
+		{
+			datetime = DateTime.ParseExact(date + " " + time, "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+		}
+	}
 	#endregion
 	#endregion
 }//WSClassLibrary END

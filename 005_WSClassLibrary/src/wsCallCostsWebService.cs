@@ -27,7 +27,7 @@ namespace WSClassLibrary
 		public DataTable p_dtlen = new DataTable();
 		public string cell_prefix = "";
 
-		private const string ConnStr = "Driver={MySQL ODBC 3.51 Driver};Server=localhost;Database=nexosmdr;uid=root;pwd=YOUR_PASSWORD;option=3";
+		private const string ConnStr = "Driver={MySQL ODBC 3.51 Driver};Server=localhost;Database=nexosmdr;uid=root;pwd=YOUR_DB_PASSWORD;option=3";
 		public OdbcConnection odbcConn = new OdbcConnection(ConnStr);
 		public WebServiceGroupCheckInOut wsgcio;
 		public WebServiceGroupCostTotal wsgct;

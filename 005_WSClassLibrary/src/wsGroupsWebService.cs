@@ -17,7 +17,7 @@ namespace WSClassLibrary
     public class wsGroupsWebService
     {
         // This web service uses the specified connection string to access the MySQL Server
-        public OdbcConnection odbcConn = new OdbcConnection("Driver={MySQL ODBC 3.51 Driver};Server=localhost;Database=nexosmdr;uid=root;pwd=<password>;option=3");
+        public OdbcConnection odbcConn = new OdbcConnection("Driver={MySQL ODBC 3.51 Driver};Server=localhost;Database=nexosmdr;uid=root;pwd=YOUR_DB_PASSWORD;option=3");
 
         #region Status Methods
 

@@ -21,7 +21,7 @@ namespace WSClassLibrary
 		/// <summary>
 		/// Database connection
 		/// </summary>
-		public OdbcConnection odbcConn = new OdbcConnection( "Driver={MySQL ODBC 3.51 Driver};Server=localhost;Database=nexosmdr;uid=root;pwd=YOUR_PASSWORD;option=3" );
+		public OdbcConnection odbcConn = new OdbcConnection( "Driver={MySQL ODBC 3.51 Driver};Server=localhost;Database=nexosmdr;uid=root;pwd=YOUR_DB_PASSWORD;option=3" );
 						
 		#endregion Variables
 
