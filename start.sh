@@ -1,11 +1,12 @@
 #!/usr/bin/env bash
 # Starts the program: MariaDB (if it is not running), the build, and the site served on
-# 127.0.0.1 by fastcgi-mono-server4 behind nginx. ./stop.sh stops the web host.
+# 127.0.0.1 by fastcgi-mono-server4 behind nginx. ./stop.sh stops the web host (same PORT).
 set -euo pipefail
 cd "$(dirname "$0")"
 top=$(pwd)
 port=${PORT:-8080}
-run=/tmp/backend-run
+fcgi=$((port + 1000))
+run=/tmp/backend-run-$port
 mkdir -p "$run"
 
 mysqladmin ping >/dev/null 2>&1 || service mariadb start
@@ -26,7 +27,7 @@ http {
     root $top/site;
     index cdxlogin.aspx;
     location / {
-      fastcgi_pass 127.0.0.1:9000;
+      fastcgi_pass 127.0.0.1:$fcgi;
       include /etc/nginx/fastcgi_params;
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
       fastcgi_param PATH_INFO "";
@@ -35,7 +36,7 @@ http {
 }
 CONF
 
-MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$top/site/" /socket=tcp:127.0.0.1:9000 \
+MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$top/site/" /socket=tcp:127.0.0.1:$fcgi \
   > "$run/mono.log" 2>&1 &
 echo $! > "$run/mono.pid"
 nginx -c "$run/nginx.conf"
