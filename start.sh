@@ -36,6 +36,13 @@ http {
 }
 CONF
 
+# the rte.* settings name folders of this checkout: web.config reads them from site/rte.config
+cat > site/rte.config <<CONF
+<appSettings>
+  <add key="rte.uppwd" value="$top/site" />
+</appSettings>
+CONF
+
 MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$top/site/" /socket=tcp:127.0.0.1:$fcgi \
   > "$run/mono.log" 2>&1 &
 echo $! > "$run/mono.pid"
