@@ -36,7 +36,7 @@ namespace BelneMex
         public string[] wmxGetSecurityReferences(string prefixText, int count)
         {
             int k = 0;
-            IList<string> hardlockreferences = null;
+            IList<string> hardlockreferences = new List<string> { wmxGetSecurityReferenceData() };
             string[] hl_array;
             // A count of zero or below yields a null array rather than an empty one, so callers
             // must handle null.
@@ -64,7 +64,7 @@ namespace BelneMex
         [WebMethod(Description = "Gets reference by index")]
         public string wmxGetSecurityReferenceByIndex(int index)
         {
-            IList<string> hardlockreferences = null;
+            IList<string> hardlockreferences = new List<string> { wmxGetSecurityReferenceData() };
             // An out-of-range index, negative or past the end, returns an empty string instead of
             // throwing.
             if (index < 0 || index >= hardlockreferences.Count)

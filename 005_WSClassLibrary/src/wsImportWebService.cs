@@ -52,7 +52,7 @@ namespace WSClassLibrary
 
             if (count > 0)
             {
-                references = new string[count];
+                references = new string[Math.Min(count, rl.Count)];
             }
             else
             {
