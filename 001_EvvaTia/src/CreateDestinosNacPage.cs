@@ -1,0 +1,29 @@
+using System;
+using System.Web.UI.WebControls;
+using WSClassLibrary;
+
+namespace EvvaTia
+{
+	/// <summary>
+	/// cdxcfg52.aspx: the national destinations (destinos_nac) generated for the city chosen in CreateTablesPage.
+	/// </summary>
+	public class CreateDestinosNacPage : System.Web.UI.Page
+	{
+		public wsDatabaseWebService wsdb = new wsDatabaseWebService();
+
+		protected DataGrid DataGrid1;
+		protected Label label_header_info;
+		protected Label label_result_info;
+
+		protected override void OnInit(EventArgs e)
+		{
+			base.OnInit(e);
+
+			wsCorebaseWebService wsdbc = new wsCorebaseWebService();
+			WebServiceQueryString qs = wsdbc.wmGetValuesFromQueryString(Page.Request);
+
+			DataGrid1.DataSource = wsdb.wmxGetDestNacDataSource(qs, label_header_info, label_result_info);
+			DataGrid1.DataBind();
+		}
+	}
+}
