@@ -43,7 +43,7 @@ cat > site/rte.config <<CONF
 </appSettings>
 CONF
 
-MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$top/site/" /socket=tcp:127.0.0.1:$fcgi \
+MONO_IOMAP=all PATH="$top/stubs/cmd:$PATH" nohup fastcgi-mono-server4 /applications=/:"$top/site/" /socket=tcp:127.0.0.1:$fcgi \
   > "$run/mono.log" 2>&1 &
 echo $! > "$run/mono.pid"
 nginx -c "$run/nginx.conf"

@@ -97,7 +97,7 @@ namespace MiroVo
 			startInfo.UseShellExecute = true;
 			startInfo.RedirectStandardOutput = false;
 
-			System.Diagnostics.Process.Start(startInfo.FileName, cmdParams);
+			System.Diagnostics.Process.Start(startInfo.FileName, cmdParams.Replace("\\", "\\\\")); // Mono splits the arguments as a shell does: keep the backslashes of Windows paths
 
 		}
 
