@@ -135,7 +135,7 @@ namespace EvvaTia
 			HtmlTable2.Visible = true;
 			rfval1.Validate();
 			reval1.Validate();
-			return true;
+			return(rfval1.IsValid && reval1.IsValid);
 		}
 
 		private bool IsDeleteDataRowValid(string fn)
