@@ -264,5 +264,39 @@ namespace Tests
                 Db.Exec("delete from smdr_stations where station = '7402'");
             }
         }
+
+        // Every administration page, logged in, renders the licence check's refusal and hides its add row
+        [Fact]
+        public void PagesRenderTheRefusal()
+        {
+            Site.Post(Site.Get("cdxlogin.aspx"), "btnIdentificarseOnTbx", "tbxUsername", "admin", "tbxPassword", "admin");
+            foreach (var url in ("cdxcfg01.aspx EditSMDRGroups.CS.aspx cdxcfg07.aspx?func=edit_members&group_id=1&submit=edit_data EditUsers.CS.aspx " +
+                "EditUserGroups.CS.aspx EditReportSecurityPage.aspx EditSettingsPage.aspx EditCallCostPage.aspx EditCargosPage.aspx EditBandasPage.aspx " +
+                "EditBandasTbxPage.aspx EditCarriersPage.aspx EditLineasPage.aspx EditPrefijosPage.aspx EditFeriadosPage.aspx EditDestinosLocPage.aspx " +
+                "EditDestinosNacPage.aspx EditDestinosIntPage.aspx EditDestinosEspPage.aspx").Split(' '))
+            {
+                var page = Site.Get(url);
+                Assert.True(page.Status == System.Net.HttpStatusCode.OK, url);
+                Assert.Contains("tsh_info[19]:</b><br/>Error en hardlock", page.Body);
+                Assert.Contains("Usuario no autorizado", page.Body);
+                Assert.DoesNotContain("HtmlTable1", page.Body);
+            }
+        }
+
+        // The simple tariff's number checks: a cost with a dot or seconds that are no number are stopped
+        [Fact]
+        public void SimpleTariffChecksNumbers()
+        {
+            try
+            {
+                foreach (var bad in new[] { new[] { "0.25", "30" }, new[] { "0,25", "3O" } })
+                {
+                    var p = Add(Open<EditCallCostPage>("EditCallCostPage.aspx"), "tbCode", "7401", "tbTier", "1", "tbCost", bad[0], "tbTime", bad[1]);
+                    Assert.Contains(p.Controls.OfType<RegularExpressionValidator>(), v => !v.IsValid);
+                    Assert.Equal(0, Count("call_cost", "area_code_pattern = ?", new object[] { "7401" }));
+                }
+            }
+            finally { Db.Exec("delete from call_cost where area_code_pattern = '7401'"); }
+        }
     }
 }

@@ -107,7 +107,8 @@ namespace EvvaTia
 				rfval3.IsValid && 
 				reval1.IsValid && 
 				reval2.IsValid &&
-				reval3.IsValid);
+				reval3.IsValid &&
+				reval4.IsValid);
 		}
 		
 		private bool IsDeleteDataRowValid(string area_code) {

@@ -192,7 +192,7 @@ namespace EvvaTia
 			{
 				// Only Delete is acted on; edit, update and cancel have their own handlers.
 				case "Delete":
-					// The delete call needs both the date from lc2 and the description from lc3,
+					// The delete call needs both the day from lc2 and the month (mm) from lc3,
 					// but the reserved "@" check looks at the date only.
 					l1 = (Literal)(e.Item.FindControl("lc2"));
 					l2 = (Literal)(e.Item.FindControl("lc3"));

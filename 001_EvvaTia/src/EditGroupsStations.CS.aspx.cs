@@ -37,7 +37,15 @@ namespace EvvaTia
 
 			wmxSetBackEndMode(wsdb.wmxGetSecurityEnvironment().BackEndMode);
 
-			wmxOnInitContext(this);
+			try
+			{
+				wmxOnInitContext(this);
+			}
+			catch (Exception ex)
+			{
+				wmxShowInfoAuth();
+				wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, (Button) null);
+			}
 		}
 		// Sets the Back End Mode
 		public void wmxSetBackEndMode(int mode)
