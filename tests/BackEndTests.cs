@@ -90,7 +90,7 @@ namespace Tests
                 foreach (Match m in Regex.Matches(t.Groups[1].Value, "<asp:(Literal|TextBox|DropDownList) ID=\"(\\w+)\"(.*?)/>"))
                 {
                     var f = Regex.Match(m.Groups[3].Value, "(?:Text|SelectedValue)='<%# Eval\\(\"(\\w+)\"\\) %>'");
-                    var v = f.Success && row.Table.Columns.Contains(f.Groups[1].Value) ? Convert.ToString(row[f.Groups[1].Value]) : "";
+                    var v = !f.Success || keys.Length == 0 && !row.Table.Columns.Contains(f.Groups[1].Value) ? "" : Convert.ToString(row[f.Groups[1].Value]);
                     Control c = m.Groups[1].Value == "Literal" ? new Literal { Text = v } : m.Groups[1].Value == "TextBox" ? (Control)new TextBox { Text = v } : new DropDownList();
                     if (c is DropDownList d) { d.Items.Add(v); d.SelectedValue = v; }
                     c.ID = m.Groups[2].Value;
