@@ -37,7 +37,15 @@ namespace EvvaTia
 
 			wmxSetBackEndMode(wsdb.wmxGetSecurityEnvironment().BackEndMode);
 
-			wmxOnInitContext(this);
+			try
+			{
+				wmxOnInitContext(this);
+			}
+			catch (Exception ex)
+			{
+				wmxShowInfoAuth();
+				wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, (Button) null);
+			}
 		}
 		// Sets the Back End Mode
 		public void wmxSetBackEndMode(int mode)
@@ -135,7 +143,7 @@ namespace EvvaTia
 			HtmlTable2.Visible = true;
 			rfval1.Validate();
 			reval1.Validate();
-			return true;
+			return(rfval1.IsValid && reval1.IsValid);
 		}
 
 		private bool IsDeleteDataRowValid(string fn)
