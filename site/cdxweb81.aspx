@@ -1,0 +1,12 @@
+<%@ Page Language="C#" Inherits="RenneBexFrontEnd.TotalSummaryResultPage" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+  <title>Resumen de costos por grupo</title>
+</head>
+<body>
+  <h3>Resumen de costos por grupo</h3>
+  <p><asp:Label ID="label_result_info" runat="server" /></p>
+  <asp:DataGrid ID="dgrControl" runat="server" AutoGenerateColumns="true" />
+</body>
+</html>
