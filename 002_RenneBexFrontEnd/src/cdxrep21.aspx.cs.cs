@@ -115,7 +115,7 @@ namespace RenneBexFrontEnd
 
     public void preRenderAction(System.Object sender, System.EventArgs e)
     {
-      if (this.Page.IsPostBack == true)
+      if (this.Page.IsPostBack == true && fecha.SelectedDate != DateTime.MinValue)
       {
         if (start_date.Text == "")
         {

@@ -349,7 +349,7 @@ namespace WSClassLibrary
 			
 			
 			
-			query = "SELECT CAST(DATE_FORMAT(begin_date,'%d/%m/%Y') AS CHAR) begin_date,CAST(DATE_FORMAT(begin_datetime,'%T') AS CHAR) begin_time,CAST(DATE_FORMAT(end_datetime,'%T') AS CHAR) end_time,number_dialed,duration_minutes,duration_seconds,account_number,call_type,station FROM calls "+whereClause+orderClause;
+			query = "SELECT CAST(DATE_FORMAT(begin_date,'%d/%m/%Y') AS CHAR) begin_date,CAST(DATE_FORMAT(begin_datetime,'%T') AS CHAR) begin_time,CAST(DATE_FORMAT(end_datetime,'%T') AS CHAR) end_time,number_dialed,duration_minutes,duration_seconds,account_number,station,call_type FROM calls "+whereClause+orderClause;
 			
 			using (OdbcConnection connection2 = new OdbcConnection(connection))
 			using (OdbcCommand command = new OdbcCommand(query, connection2))
@@ -2296,7 +2296,7 @@ namespace WSClassLibrary
 				whereClause = "WHERE " + whereClause;
 			}
 			
-			query = "SELECT CAST(DATE_FORMAT(begin_date,'%d/%m/%Y') AS CHAR) begin_date,CAST(DATE_FORMAT(begin_datetime,'%T') AS CHAR) begin_time,CAST(DATE_FORMAT(end_datetime,'%T') AS CHAR) end_time,number_dialed,trunk_line,duration_seconds,account_number,call_type,station FROM calls "+whereClause+orderClause;
+			query = "SELECT CAST(DATE_FORMAT(begin_date,'%d/%m/%Y') AS CHAR) begin_date,CAST(DATE_FORMAT(begin_datetime,'%T') AS CHAR) begin_time,CAST(DATE_FORMAT(end_datetime,'%T') AS CHAR) end_time,number_dialed,trunk_line,duration_seconds,account_number,station,call_type FROM calls "+whereClause+orderClause;
 			
 			using (OdbcConnection connection2 = new OdbcConnection(ConnStr))
 			using (OdbcCommand command = new OdbcCommand(query, connection2))
@@ -2585,7 +2585,7 @@ namespace WSClassLibrary
 					"CAST(DATE_FORMAT(end_datetime,'%T') AS CHAR) f_end_time, "+
 					"number_dialed, trunk_line, duration_seconds, "+	//drop duration_minutes
 					"account_number, "+
-					"station, "+
+					"station, NULL cost, "+
 					"call_type "+
 					"FROM calls "+
 					whereClause+orderClause;
