@@ -40,6 +40,12 @@ CONF
 cat > site/rte.config <<CONF
 <appSettings>
   <add key="rte.uppwd" value="$top/site" />
+  <add key="rte.javaw" value="$top/stubs/javaw/javaw" />
+  <add key="rte.upjar" value="updater.jar" />
+  <add key="rte.wcjar" value="tcpip.jar" />
+  <add key="rte.wcpwd" value="$top/site/interfaces/tcpip" />
+  <add key="rte.sijar" value="serial.jar" />
+  <add key="rte.sipwd" value="$top/site/interfaces/serial" />
 </appSettings>
 CONF
 

@@ -58,7 +58,7 @@ namespace MiroVo
 
 		public void wmxOpenWithStartInfo(string cmd, string cmdParams, string pwd)
 		{
-			ProcessStartInfo startInfo = new ProcessStartInfo(cmd);
+			ProcessStartInfo startInfo = new ProcessStartInfo(cmd.Trim('"'));
 
 			if(!pwd.Equals(""))
 			{
