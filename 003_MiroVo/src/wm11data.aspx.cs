@@ -139,7 +139,7 @@ namespace MiroVo
 				sourcePath = Server.MapPath("data/velnovex/" + fileName).ToString();
 			}
 
-			if(sourcePath.EndsWith("\\"))
+			if(sourcePath.EndsWith("\\") || sourcePath.EndsWith("/"))
 			{
 				sourcePath = "";
 			}
