@@ -55,6 +55,7 @@ namespace Tests
             var site = Path.Combine(Site.Top, "site");
             Assert.Equal(new[] { site + "|updater.jar", site + "/interfaces/tcpip|tcpip.jar", site + "/interfaces/serial|serial.jar" },
                          File.ReadAllLines(Log));
+            File.Delete(Log);
         }
 
         [Fact]
