@@ -58,7 +58,7 @@ namespace MiroVo
 
 		public void wmxOpenWithStartInfo(string cmd, string cmdParams, string pwd)
 		{
-			ProcessStartInfo startInfo = new ProcessStartInfo(cmd);
+			ProcessStartInfo startInfo = new ProcessStartInfo(cmd.Trim('"'));
 
 			if(!pwd.Equals(""))
 			{
@@ -590,7 +590,7 @@ namespace MiroVo
 				sourcePath = Server.MapPath("data/velnovex/" + fileName).ToString();
 			}
 
-			if(sourcePath.EndsWith("\\"))
+			if(sourcePath.EndsWith("\\") || sourcePath.EndsWith("/"))
 			{
 				sourcePath = "";
 			}
