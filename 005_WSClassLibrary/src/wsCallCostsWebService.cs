@@ -831,6 +831,10 @@ namespace WSClassLibrary
 			{
 				whereClause = whereClause + " AND begin_datetime > '"+ws.db_begin_datetime+"' ";
 			}
+			if(!ws.end_datetime.Equals(""))
+			{
+				whereClause = whereClause + " AND begin_datetime <= ? ";
+			}
 			
 			string orderClause = "ORDER BY begin_datetime ASC ";
 			
@@ -840,7 +844,7 @@ namespace WSClassLibrary
 					"DATE_FORMAT(end_datetime,'%T') AS f_end_time, "+
 					"number_dialed, duration_minutes, duration_seconds, "+
 					"account_number, "+
-					"station, "+
+					"station, NULL cost, "+
 					"call_type "+
 					"FROM calls "+
 					whereClause+orderClause;
@@ -850,6 +854,7 @@ namespace WSClassLibrary
 			using (OdbcConnection connection2 = new OdbcConnection(connection))
 			using (OdbcCommand command = new OdbcCommand(query, connection2))
 			{
+				if(!ws.end_datetime.Equals("")) command.Parameters.AddWithValue("?", ws.db_end_datetime);
 				connection2.Open();
 				OdbcDataReader reader = command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
 				
@@ -1133,6 +1138,8 @@ namespace WSClassLibrary
 			if(n_rows==0)
 			{
 				result_str = "No existía un check-in para el grupo "+group_name+", se creó un nuevo registro"; 
+				wm_mysql_nquery_params("INSERT INTO group_cost_period (group_id, cost_period_name, cost_begin_datetime, cost_end_datetime) VALUES (?, ?, ?, ?)",
+						group_id, cost_period_name ?? "", qs.cost_begin_datetime, cost_end_datetime);
 			}else{
 				result_str = "Se realizó un check-out para el grupo "+group_name; 
 			}
@@ -2423,6 +2430,10 @@ namespace WSClassLibrary
 			{
 				whereClause = whereClause + " AND begin_datetime > '"+ws.db_begin_datetime+"' ";
 			}
+			if(!ws.end_datetime.Equals(""))
+			{
+				whereClause = whereClause + " AND begin_datetime <= ? ";
+			}
 			
 			string orderClause = "ORDER BY begin_datetime ASC ";		
 			//construct query
@@ -2431,7 +2442,7 @@ namespace WSClassLibrary
 					"CAST(DATE_FORMAT(end_datetime,'%T') AS CHAR) f_end_time, "+
 					"number_dialed, trunk_line, duration_seconds, "+   //drop duration_minutes
 					"account_number, "+
-					"station, "+
+					"station, NULL cost, "+
 					"call_type "+
 					"FROM calls "+
 					whereClause+orderClause;
@@ -2441,6 +2452,7 @@ namespace WSClassLibrary
 			using (OdbcConnection connection2 = new OdbcConnection(ConnStr))
 			using (OdbcCommand command = new OdbcCommand(query, connection2))
 			{
+				if(!ws.end_datetime.Equals("")) command.Parameters.AddWithValue("?", ws.db_end_datetime);
 				connection2.Open();
 				OdbcDataReader reader = command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
 				
