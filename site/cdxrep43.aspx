@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Inherits="RenneBexFrontEnd.GroupCostPage" %>
+<%@ Page Language="C#" Inherits="RenneBexFrontEnd.GroupCostSResultPage" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">
@@ -6,9 +6,8 @@
 </head>
 <body>
   <h3>Costo por grupo</h3>
-  <p><asp:Label ID="label_group_info" runat="server" /></p>
-  <p><asp:Label ID="label_check_info" runat="server" /></p>
+  <p><asp:Label ID="label_station_info" runat="server" /></p>
   <p><asp:Label ID="label_total_info" runat="server" /></p>
-  <asp:DataGrid ID="dgrd1" runat="server" AutoGenerateColumns="true" />
+  <asp:DataGrid ID="dgrControl" runat="server" AutoGenerateColumns="true" />
 </body>
 </html>

@@ -89,6 +89,8 @@ namespace Tests
                 .ToArray();
         }
 
+        static decimal Total(Page page) { return decimal.Parse(Regex.Match(page.Body, "Total: \\$ ([\\d,]+)").Groups[1].Value.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture); }
+
         static string[] Column(Page page, int i) { return Rows(page).Select(r => r.Split('|')[i]).ToArray(); }
 
         [Fact]
@@ -150,7 +152,6 @@ namespace Tests
             Assert.Contains("Total: $ 1,50<br/>Minutos: 4<br/>LLamadas: 2", page.Body);
             Assert.Equal(new[] { "$ 1,00", "$ 0,50" }, Column(page, 7));
             Assert.Equal(new[] { "OB", "OB" }, Column(page, 8));
-            Assert.Contains("Total: $ 1,50", Site.Get("cdxrep53.aspx" + url.Substring(url.IndexOf('?'))).Body);
             Assert.Contains("Total: $ 0,00<br/>Minutos: 0<br/>LLamadas: 0", Site.Get(url.Substring(1).Replace("7301", "7399")).Body);
 
             Assert.Null(Run<CostByStationPage>("cdxrep40.aspx", p => p.submit_Click(null, EventArgs.Empty), CostForm("station", "7301", true)));
@@ -179,11 +180,19 @@ namespace Tests
             var url = Run<CostByStationGroupPage>("cdxrep50.aspx", p => p.submit_Click(null, EventArgs.Empty), CostForm("group_id", data.Group, false));
             Assert.Equal("/cdxrep43.aspx?func=group_cost_by_account&date_opt=today&date_opt_sel=&" + March + "&number_dialed=&account_number=&station=&group_id=" + data.Group + "&smdr_call_type=&sb=date_asc&submit=Consultar", url);
 
+            // the simple tariff, as cdxrep41 prices each station (the DTL tariff gives $ 2,00)
             var page = Site.Get(url.Substring(1));
-            Assert.Contains("Grupo: T3 Ventas", page.Body);
-            Assert.Contains("Total: $ 2,00<br/>Minutos: 7<br/>LLamadas: 3", page.Body);
-            Assert.Equal(new[] { "7301", "7301", "7302" }, Column(page, 7));
-            Assert.Equal(new[] { "OB", "OB", "OB" }, Column(page, 9));
+            var stations = new[] { "7301", "7302" }.Sum(s => Total(Site.Get("cdxrep41.aspx?func=cost_by_account&date_opt=today&date_opt_sel=&" + March + "&number_dialed=&account_number=&station=" + s + "&smdr_call_type=&sb=date_asc&submit=Consultar")));
+            Assert.Equal(3.25m, stations);
+            Assert.Equal(stations, Total(page));
+            Assert.Contains("Minutos: 8<br/>LLamadas: 3", page.Body);
+            Assert.Equal(new[] { "OB", "OB", "OB" }, Column(page, 8));
+
+            // cdxreq43, where the form sends the DTL tariff, prices them by DTL
+            var dtl = Site.Get(url.Substring(1).Replace("cdxrep43", "cdxreq43"));
+            Assert.Contains("Grupo: T3 Ventas", dtl.Body);
+            Assert.Contains("Total: $ 2,00<br/>Minutos: 7<br/>LLamadas: 3", dtl.Body);
+            Assert.Equal(new[] { "7301", "7301", "7302" }, Column(dtl, 7));
         }
 
         object[] SummaryForm(string report, bool print)

@@ -313,7 +313,13 @@ namespace WSClassLibrary
 			}
 			
 			tstation = qs.station;
-			if(!tstation.Equals(""))
+			if(qs.group_id != null)
+			{
+				string[] group_stations = wm_get_station_list(qs.group_id).Split(',');
+				addClause = "station in ("+String.Join(",", Array.ConvertAll(group_stations, s => "?"))+") ";
+				whereValues.AddRange(group_stations);
+				whereClause = addToWhereClause(whereClause, addClause);
+			}else if(!tstation.Equals(""))
 			{
 				addClause = "station =? ";
 				whereValues.Add(tstation);
