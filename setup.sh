@@ -14,6 +14,10 @@ printf '[mariadb]\nsql_mode=NO_ENGINE_SUBSTITUTION\n' > /etc/mysql/mariadb.conf.
 service mariadb restart
 # root logs in with the password of the connection strings
 mysql -uroot -e "ALTER USER root@localhost IDENTIFIED VIA unix_socket OR mysql_native_password USING PASSWORD('YOUR_DB_PASSWORD')"
+# wsPlatformWebService finds the site as IIS had it: nexocdx under the web root that the registry names
+mkdir -p /etc/mono/registry/LocalMachine/software/microsoft/inetstp /var/www/backend
+ln -sfn "$(pwd)/site" /var/www/backend/nexocdx
+echo '<values><value name="PathWWWRoot" type="string">/var/www/backend</value></values>' > /etc/mono/registry/LocalMachine/software/microsoft/inetstp/values.xml
 mysql -uroot < db/schema.sql
 mysql -uroot < db/seed.sql
 echo "setup: database nexosmdr loaded"

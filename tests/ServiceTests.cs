@@ -101,13 +101,15 @@ namespace Tests
         }
 
         [Fact]
-        public void PlatformGivesItsSettingsHttpVariablesAndSessionValue()
+        public void PlatformGivesItsSettingsHttpVariablesSessionValueAndTheFilesOfAURL()
         {
             Assert.Equal("http://localhost/", Soap("wsPlatformWebService.asmx", Lib, "wmGetWebApplicationSettings", "", "WebServiceURLPath").Single());
             Assert.Equal("http://localhost/", Soap("wsPlatformWebService.asmx", Lib, "wmGetBackEndEnvironmentInfo", "", "beVirtualURLPath").Single());
             Assert.Contains("<b>SERVER_PORT</b>: " + new Uri(Site.Root).Port + "<br>", One("wsPlatformWebService.asmx", Lib, "wmGetHttpVars"));
             One("wsPlatformWebService.asmx", Lib, "wmGetSessionVariable");
             Assert.Equal(Environment.MachineName, One("wsPlatformWebService.asmx", Lib, "wmGetSessionVariable"));
+            Assert.Equal(new[] { "cdxtsh01.htm" }, Soap("wsPlatformWebService.asmx", Lib, "wmGetFilesByTypeFromURL",
+                "<httpLocation>" + Site.Root + "nexocdx/setup/</httpLocation><Extension>.htm</Extension>", "string"));
         }
 
         // The reference lists: a count past the list gives the whole list, an index past it gives ""
