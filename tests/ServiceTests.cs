@@ -1,14 +1,17 @@
 using System;
+using System.Data;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Xml.Linq;
+using WSClassLibrary;
 using Xunit;
 
 namespace Tests
 {
-    // The SOAP services (.asmx) called over HTTP as a SOAP 1.1 client calls them
+    // The SOAP services (.asmx) called over HTTP as a SOAP 1.1 client calls them, and in-process where
+    // a case needs one instance or a DataSet
     public class ServiceTests
     {
         const string Lib = "WebServicesClassLibraries", Belne = "BelneMexServices";
@@ -38,6 +41,7 @@ namespace Tests
             Db.Exec("delete from smdr_groups where group_name like 'T7 %'");
             Db.Exec("delete from smdr_stations where station between '7701' and '7799'");
             Db.Exec("delete from calls where begin_date between '2037-01-01' and '2037-12-31'");
+            Db.Exec("delete from smdr_users where username like 'T7%'");
         }
 
         [Fact]
@@ -74,6 +78,31 @@ namespace Tests
                 Assert.Contains("7702 - Luis  ", texts);
                 Assert.DoesNotContain("7701 - Ana Sosa", texts);
                 Assert.Contains("7701", Soap("wsStationsWebService.asmx", Lib, "wmGetStations", "", "station"));
+
+                // one instance answers each list again
+                var stations = new wsStationsWebService();
+                for (int i = 0; i < 2; i++)
+                {
+                    Assert.Equal("7701", stations.wmGetStationsDataSource().Select("station = '7701'").Single()["station"]);
+                    Assert.Equal(1, stations.wmGetStationsDataSet().Tables[0].Select("station = '7701'").Length);
+                    Assert.Empty(stations.wmGetExclusiveStationsDataSet("'7701'").Tables[0].Select("station = '7701'"));
+                }
+            }
+            finally { Clean(); }
+        }
+
+        // A user that the stations or the groups service adds logs in with its password
+        [Fact]
+        public void UsersAddedByTheServicesLogIn()
+        {
+            Clean();
+            try
+            {
+                Func<string, DataSet> user = name => { var ds = new DataSet(); var t = ds.Tables.Add("smdr_users"); t.Columns.Add("username"); t.Columns.Add("password"); t.Rows.Add(name, "y"); return ds; };
+                new wsStationsWebService().wmUpdateUsers(user("T7user"));
+                new wsGroupsWebService().wmUpdateUsers(user("T7user2"));
+                Assert.Equal("true", One("wsStationsWebService.asmx", Lib, "wmGetUserPermission", "<user>T7user</user><pass>y</pass>"));
+                Assert.Equal("true", One("wsGroupsWebService.asmx", Lib, "wmGetUserPermission", "<user>T7user2</user><pass>y</pass>"));
             }
             finally { Clean(); }
         }

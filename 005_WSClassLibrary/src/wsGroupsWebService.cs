@@ -192,12 +192,12 @@ namespace WSClassLibrary
             OdbcDataAdapter custDA = new OdbcDataAdapter();
 
             custDA.InsertCommand = new OdbcCommand("INSERT INTO smdr_users (username, password) " +
-            "Values(?, ?)", odbcConn);
+            "Values(?, PASSWORD(?))", odbcConn);
             custDA.InsertCommand.Parameters.Add("@username", OdbcType.VarChar, 30, "username");
             custDA.InsertCommand.Parameters.Add("@password", OdbcType.VarChar, 100, "password");
 
             custDA.UpdateCommand = new OdbcCommand("UPDATE smdr_users " +
-                        "Set username = ?, password = ? " +
+                        "Set username = ?, password = PASSWORD(?) " +
                         "WHERE username = ?", odbcConn);
             custDA.UpdateCommand.Parameters.Add("@username", OdbcType.VarChar, 30, "username");
             custDA.UpdateCommand.Parameters.Add("@password", OdbcType.VarChar, 100, "password");

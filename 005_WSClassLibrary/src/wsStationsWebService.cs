@@ -62,6 +62,7 @@ namespace WSClassLibrary
 			odbcConn.Open();
 			DataSet custDS = new DataSet();
 			custDA.Fill(custDS, "smdr_stations");
+			odbcConn.Close();
 
 			return custDS;
 		}//wmGetStations() end
@@ -109,6 +110,7 @@ namespace WSClassLibrary
 			odbcConn.Open();
 			DataSet custDS = new DataSet();
 			custDA.Fill(custDS, "smdr_stations");
+			odbcConn.Close();
 			
 			return custDS;
 		}//wmGetStationsDataSet() end
@@ -149,6 +151,7 @@ namespace WSClassLibrary
 			odbcConn.Open();
 			DataSet custDS = new DataSet();
 			custDA.Fill(custDS, "smdr_stations");
+			odbcConn.Close();
 
 			return custDS;
 		}//wmGetExclusiveStationsDataSet() end
@@ -188,11 +191,11 @@ namespace WSClassLibrary
 		{
 			OdbcDataAdapter custDA = new OdbcDataAdapter();
 
-			custDA.InsertCommand = new OdbcCommand("INSERT INTO smdr_users (username, password) Values(?, ?)", odbcConn);
+			custDA.InsertCommand = new OdbcCommand("INSERT INTO smdr_users (username, password) Values(?, PASSWORD(?))", odbcConn);
 			custDA.InsertCommand.Parameters.Add("@username", OdbcType.VarChar, 30, "username");
 			custDA.InsertCommand.Parameters.Add("@password", OdbcType.VarChar, 100, "password");
 
-			custDA.UpdateCommand = new OdbcCommand("UPDATE smdr_users Set username = ?, password = ? WHERE username = ?", odbcConn);
+			custDA.UpdateCommand = new OdbcCommand("UPDATE smdr_users Set username = ?, password = PASSWORD(?) WHERE username = ?", odbcConn);
 			custDA.UpdateCommand.Parameters.Add("@username", OdbcType.VarChar, 30, "username");
 			custDA.UpdateCommand.Parameters.Add("@password", OdbcType.VarChar, 100, "password");
 			OdbcParameter parm = custDA.UpdateCommand.Parameters.Add("@old_username", OdbcType.VarChar, 30, "username");
