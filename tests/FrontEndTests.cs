@@ -278,6 +278,15 @@ namespace Tests
             Assert.Equal("739215", Db.Scalar("select group_concat(number_dialed) from calls where station = '999'"));
         }
 
+        // The listing of a query string's values shows them as text
+        [Fact]
+        public void QueryStringParametersAreShownAsText()
+        {
+            var html = new System.IO.StringWriter();
+            new WSClassLibrary.wsCorebaseWebService().wmShowQueryStringParameters(new System.Web.HttpResponse(html), new WSClassLibrary.WebServiceQueryString { submit = "<< Anterior" });
+            Assert.Contains("submit: &lt;&lt; Anterior<br/>", html.ToString());
+        }
+
         [Fact]
         public void FormPagesRenderWithTheLicenceRefusalAndTheirButtonDisabled()
         {

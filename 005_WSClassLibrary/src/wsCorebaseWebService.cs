@@ -310,19 +310,19 @@ namespace WSClassLibrary
             WebServiceQueryString wsQueryString)
         {
             httpResponse.Write("<b>wmGetValuesFromQueryString</b><br/>"
-            + "func: " + wsQueryString.func + "<br/>"
-            + "date_opt: " + wsQueryString.date_opt + "<br/>"
-            + "date_opt_sel: " + wsQueryString.date_opt_sel + "<br/>"
-            + "start_date: " + wsQueryString.start_date + "<br/>"
-            + "end_date: " + wsQueryString.end_date + "<br/>"
-            + "number_dialed: " + wsQueryString.number_dialed + "<br/>"
-            + "account_number: " + wsQueryString.account_number + "<br/>"
-            + "group_id: " + wsQueryString.group_id + "<br/>"
-            + "station: " + wsQueryString.station + "<br/>"
-            + "call_type: " + wsQueryString.call_type + "<br/>"
-            + "cost_begin_datetime: " + wsQueryString.cost_begin_datetime + "<br/>"
-            + "new_cost_begin_datetime: " + wsQueryString.new_cost_begin_datetime + "<br/>"
-            + "submit: " + wsQueryString.submit + "<br/>"
+            + "func: " + HttpUtility.HtmlEncode(wsQueryString.func) + "<br/>"
+            + "date_opt: " + HttpUtility.HtmlEncode(wsQueryString.date_opt) + "<br/>"
+            + "date_opt_sel: " + HttpUtility.HtmlEncode(wsQueryString.date_opt_sel) + "<br/>"
+            + "start_date: " + HttpUtility.HtmlEncode(wsQueryString.start_date) + "<br/>"
+            + "end_date: " + HttpUtility.HtmlEncode(wsQueryString.end_date) + "<br/>"
+            + "number_dialed: " + HttpUtility.HtmlEncode(wsQueryString.number_dialed) + "<br/>"
+            + "account_number: " + HttpUtility.HtmlEncode(wsQueryString.account_number) + "<br/>"
+            + "group_id: " + HttpUtility.HtmlEncode(wsQueryString.group_id) + "<br/>"
+            + "station: " + HttpUtility.HtmlEncode(wsQueryString.station) + "<br/>"
+            + "call_type: " + HttpUtility.HtmlEncode(wsQueryString.call_type) + "<br/>"
+            + "cost_begin_datetime: " + HttpUtility.HtmlEncode(wsQueryString.cost_begin_datetime) + "<br/>"
+            + "new_cost_begin_datetime: " + HttpUtility.HtmlEncode(wsQueryString.new_cost_begin_datetime) + "<br/>"
+            + "submit: " + HttpUtility.HtmlEncode(wsQueryString.submit) + "<br/>"
             );
             
 
