@@ -48,8 +48,14 @@ namespace WSClassLibrary
 
             odbcConn.Open();
             DataSet custDS = new DataSet();
-            custDA.Fill(custDS, "smdr_groups");
-            odbcConn.Close();
+            try
+            {
+                custDA.Fill(custDS, "smdr_groups");
+            }
+            finally
+            {
+                odbcConn.Close();
+            }
 
             return (custDS);
         }
@@ -65,8 +71,14 @@ namespace WSClassLibrary
 
             odbcConn.Open();
             DataSet custDS = new DataSet();
-            custDA.Fill(custDS, "smdr_groups");
-            odbcConn.Close();
+            try
+            {
+                custDA.Fill(custDS, "smdr_groups");
+            }
+            finally
+            {
+                odbcConn.Close();
+            }
 
             return (custDS);
         }
@@ -165,11 +177,17 @@ namespace WSClassLibrary
             custCMD.Parameters.AddWithValue("@pass", pass ?? "");
 
             odbcConn.Open();
-            if (custCMD.ExecuteScalar() != null)
+            try
             {
-                permission = true;
+                if (custCMD.ExecuteScalar() != null)
+                {
+                    permission = true;
+                }
             }
-            odbcConn.Close();
+            finally
+            {
+                odbcConn.Close();
+            }
 
             return (permission);
         }
