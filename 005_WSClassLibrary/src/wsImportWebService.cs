@@ -40,6 +40,7 @@ namespace WSClassLibrary
         }
 
         public static IList<string> _referenceList;
+        private static readonly object _referenceLock = new object();
 
         [WebMethod(Description = "Gets (count) references")]
         public string[] wmGetReferences(string prefixText, int count)
@@ -91,9 +92,12 @@ namespace WSClassLibrary
 
         private IList<string> GetReferenceData()
         {
-            if (_referenceList == null)
+            lock (_referenceLock)
             {
-                CreateReferenceList();
+                if (_referenceList == null)
+                {
+                    CreateReferenceList();
+                }
             }
 
             return _referenceList;

@@ -16,6 +16,7 @@ namespace WSClassLibrary
 		#region Variables
 		
 		public static IList<string> _referenceList; 
+		private static readonly object _referenceLock = new object();
 		#endregion Variables		
 
 		#region WebMethods
@@ -66,9 +67,12 @@ namespace WSClassLibrary
 		/// </summary>
 		private IList<string> GetReferenceData()
         {
-            if (_referenceList==null)
+            lock (_referenceLock)
             {
-                CreateReferenceList();
+                if (_referenceList==null)
+                {
+                    CreateReferenceList();
+                }
             }
 
             return _referenceList;
