@@ -199,7 +199,7 @@ namespace WSClassLibrary
             cvImport.duration_seconds = dbfields[5];
 
             // Duración en minutos
-            cvImport.duration_minutes = Convert.ToString((Convert.ToInt32(dbfields[5]) / 60) + 1);
+            cvImport.duration_minutes = Convert.ToString((Convert.ToInt32(dbfields[5]) + 59) / 60);
 
             // 7: Número discado
             cvImport.number_dialed = dbfields[6];
