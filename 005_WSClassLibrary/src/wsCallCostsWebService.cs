@@ -57,7 +57,6 @@ namespace WSClassLibrary
 		}
 		
 		
-		[WebMethod(EnableSession = false)]
 		public string wmGetConnStr()
 		{
 			return ConnStr;
@@ -909,7 +908,6 @@ namespace WSClassLibrary
 		
 		
 		//nonquery
-		[WebMethod(Description = "Execute non query procedure and return rows affected number",EnableSession = false)]
 		public int wm_mysql_nquery(string sql)
 		{
 			int n_rows;

@@ -102,7 +102,6 @@ namespace WSClassLibrary
         /// </summary>
 
 
-        [WebMethod(Description = "Returns Users Information", EnableSession = false)]
         public DataSet wmGetUsers()
         {
             OdbcCommand myCommand = new OdbcCommand("SELECT username, password FROM smdr_users", odbcConn);
@@ -1539,7 +1538,6 @@ namespace WSClassLibrary
 
         #endregion trunk_summary
 
-        [WebMethod(Description = "Gets result data table from database query", EnableSession = false)]
         public DataTable wmGetQueryResultDataTable(string query)
         {
             OdbcCommand myCommand = new OdbcCommand(query, odbcConn);
@@ -2491,7 +2489,6 @@ namespace WSClassLibrary
         }
 
 
-        [WebMethod(Description = "Execute non query procedure and return rows affected number", EnableSession = false)]
         public int wmxExecuteNonQuery(string sql)
         {
             int i = 0;
@@ -2516,7 +2513,6 @@ namespace WSClassLibrary
             return i;
         }
 
-        [WebMethod(Description = "Execute scalar query procedure", EnableSession = false)]
         public string wmxExecuteScalar(string strQuery)
         {
             Object o = null;
