@@ -156,6 +156,11 @@ namespace Tests
 
             Assert.Null(Run<CostByStationPage>("cdxrep40.aspx", p => p.submit_Click(null, EventArgs.Empty), CostForm("station", "7301", true)));
             Assert.True(last.ClientScript.IsClientScriptBlockRegistered(last.GetType(), "PrintingPopUp"));
+
+            // an end date typed with a stray quote stays inside the popup script's string
+            var script = new WSClassLibrary.wsDatabaseWebService().wmxGetPrintingScript(url.Substring(1).Replace("2031&number", "2031'&number"));
+            Assert.Contains("end_date=12/03/2031", script);
+            Assert.DoesNotContain("12/03/2031'", script);
         }
 
         [Fact]

@@ -4794,7 +4794,7 @@ namespace WSClassLibrary
             string returnedPrintingScript  = "";
             System.Text.StringBuilder myScript = new System.Text.StringBuilder();
             myScript.Append("<script language='javascript'>");
-            myScript.Append("window.open('" + redirectStr + "', 'PrintingPopUp',");
+            myScript.Append("window.open('" + HttpUtility.JavaScriptStringEncode(redirectStr) + "', 'PrintingPopUp',");
             myScript.Append("'top=0, left=0, width=680, height=520, menubar=no,toolbar=no,status=1,resizable=yes,scrollbars=yes,location=no');");
             myScript.Append("</script>");
              
