@@ -177,6 +177,18 @@ namespace Tests
             Assert.Contains("Total: $ 1,00<br/>Minutos: 3<br/>LLamadas: 2", page.Body);
             Assert.Equal(new[] { "$ 0,60", "$ 0,40" }, Column(page, 7));
             Assert.Equal(new[] { "OB", "OB" }, Column(page, 8));
+
+            // trunk 73 on a carrier of base 10 prices with cargo 7311 (7301 + 10)
+            Db.Exec("insert into carriers (carrier, base, dscr) values ('T3', 10, 'T3')");
+            Db.Exec("insert into lineas (linea, carrier, dscr) values ('73', 'T3', 'T3')");
+            Db.Exec("insert into cargos values ('7311', 1.00, 60, 60, 1.00, 60, 60, 0.50, 60, 60, 0.50, 60, 60, 0, 0, 'N', '', 'T3')");
+            try { Assert.Equal(new[] { "$ 1,50", "$ 1,00" }, Column(Site.Get(url.Substring(1)), 7)); }
+            finally
+            {
+                Db.Exec("delete from cargos where cargo = '7311'");
+                Db.Exec("delete from lineas where linea = '73'");
+                Db.Exec("delete from carriers where carrier = 'T3'");
+            }
         }
 
         [Fact]

@@ -1702,11 +1702,11 @@ namespace WSClassLibrary
 			if(!is_tariff_reducida)
 			{
 				////full
-				s_charge_in = o_row["cin"].ToString();
-				s_seconds_in = o_row["tin"].ToString();
-				s_charge_out = o_row["csn"].ToString();
-				s_seconds_out = o_row["tsn"].ToString();
-				s_fraction = o_row["fsn"].ToString();
+				s_charge_in = o_cols["cin"].ToString();
+				s_seconds_in = o_cols["tin"].ToString();
+				s_charge_out = o_cols["csn"].ToString();
+				s_seconds_out = o_cols["tsn"].ToString();
+				s_fraction = o_cols["fsn"].ToString();
 																
 				s_charge_cmin = o_cols["cmin"].ToString();
 				s_seconds_cmin = o_cols["tmin"].ToString();
