@@ -191,6 +191,15 @@ namespace Tests
             }
         }
 
+        // The call-costs parameters (the stations) can be read again on the same service
+        [Fact]
+        public void CallCostsParametersCanBeReadTwice()
+        {
+            var costs = new WSClassLibrary.wsCallCostsWebService();
+            var first = costs.wmGetCallCostsParameters().Tables[0].Rows.Count;
+            Assert.Equal(first, costs.wmGetCallCostsParameters().Tables[0].Rows.Count);
+        }
+
         [Fact]
         public void CostByGroupPricesTheGroupsStations()
         {

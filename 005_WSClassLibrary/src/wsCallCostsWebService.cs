@@ -435,6 +435,7 @@ namespace WSClassLibrary
 			odbcConn.Open();
 			DataSet ds = new DataSet();
 			da.Fill(ds, "smdr_stations");
+			odbcConn.Close();
 			return ds;
 		}
 
