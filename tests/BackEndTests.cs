@@ -154,6 +154,30 @@ namespace Tests
             new[] { "Textbox3", "T4user", "Textbox4", "x", "TextboxAN", "Ana T4", "DDgrupos", "1" }, "concat(name, password = PASSWORD('y'))", "Ana T40",
             new[] { "TextBox2", "y", "TextBoxN", "Eva T4" }, "Eva T41", null);
 
+        // The users' DataSet written back with wmUpdateUsers: a row added, renamed and deleted
+        [Fact]
+        public void UsersDataSetIsWrittenBack()
+        {
+            var db = new WSClassLibrary.wsDatabaseWebService();
+            var ds = new DataSet();
+            var t = ds.Tables.Add("smdr_users");
+            t.Columns.Add("username");
+            t.Columns.Add("password");
+            try
+            {
+                t.Rows.Add("T4user", "x");
+                db.wmUpdateUsers(ds);
+                Assert.Equal(1, Count("smdr_users", "username = ?", new object[] { "T4user" }));
+                t.Rows[0]["username"] = "T4user2";
+                db.wmUpdateUsers(ds);
+                Assert.Equal(1, Count("smdr_users", "username = ?", new object[] { "T4user2" }));
+                t.Rows[0].Delete();
+                db.wmUpdateUsers(ds);
+                Assert.Equal(0, Count("smdr_users", "username like 'T4user%'", new object[0]));
+            }
+            finally { Db.Exec("delete from smdr_users where username like 'T4user%'"); }
+        }
+
         [Fact]
         public void UserGroups() => Job<EditUserGroupsPage>("EditUserGroups.CS.aspx", "smdr_user_groups", "user_group_name = ?", new object[] { "T4 grupo" },
             new[] { "Textbox3", "T4 grupo", "dd_tb4", "40" }, "security_level", "40",

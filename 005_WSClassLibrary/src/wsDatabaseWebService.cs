@@ -138,23 +138,23 @@ namespace WSClassLibrary
             OdbcDataAdapter myDataAdapter = new OdbcDataAdapter();
             myDataAdapter.InsertCommand = new OdbcCommand(
                 "INSERT INTO smdr_users (username, password) " +
-                "Values(@username, @password)", odbcConn);
+                "Values(?, ?)", odbcConn);
 
             myDataAdapter.InsertCommand.Parameters.Add("@username", OdbcType.VarChar, 30, "username");
             myDataAdapter.InsertCommand.Parameters.Add("@password", OdbcType.VarChar, 100, "password");
 
             myDataAdapter.UpdateCommand = new OdbcCommand(
                 "UPDATE smdr_users " +
-                "Set username = @username, " +
-                    "password = @password " +
-                "WHERE username = @old_username", odbcConn);
+                "Set username = ?, " +
+                    "password = ? " +
+                "WHERE username = ?", odbcConn);
 
             myDataAdapter.UpdateCommand.Parameters.Add("@username", OdbcType.VarChar, 30, "username");
             myDataAdapter.UpdateCommand.Parameters.Add("@password", OdbcType.VarChar, 100, "password");
 
             OdbcParameter parameter = myDataAdapter.UpdateCommand.Parameters.Add("@old_username", OdbcType.VarChar, 30, "username");
             parameter.SourceVersion = DataRowVersion.Original;
-            myDataAdapter.DeleteCommand = new OdbcCommand("DELETE FROM smdr_users WHERE username = @username", odbcConn);
+            myDataAdapter.DeleteCommand = new OdbcCommand("DELETE FROM smdr_users WHERE username = ?", odbcConn);
             parameter = myDataAdapter.DeleteCommand.Parameters.Add("@username",
                 OdbcType.VarChar, 30, "username");
 
