@@ -154,6 +154,15 @@ namespace Tests
             new[] { "Textbox3", "T4user", "Textbox4", "x", "TextboxAN", "Ana T4", "DDgrupos", "1" }, "concat(name, password = PASSWORD('y'))", "Ana T40",
             new[] { "TextBox2", "y", "TextBoxN", "Eva T4" }, "Eva T41", null);
 
+        // The users page's grid and group list close the connections they open
+        [Fact]
+        public void UsersPageClosesItsConnections()
+        {
+            int before = Directory.GetFiles("/proc/self/fd").Length;
+            for (int i = 0; i < 5; i++) Call(Open<EditUsersPage>("EditUsers.CS.aspx"), "BindDataGrid");
+            Assert.True(Directory.GetFiles("/proc/self/fd").Length < before + 5);
+        }
+
         // The users' DataSet written back with wmUpdateUsers: a row added, renamed and deleted
         [Fact]
         public void UsersDataSetIsWrittenBack()

@@ -111,6 +111,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_users");
+            odbcConn.Close();
             return myDataSet;
         }
 
@@ -1086,6 +1087,7 @@ namespace WSClassLibrary
             myConnection.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_user_groups");
+            myConnection.Close();
 
             return myDataSet;
         }
@@ -1169,6 +1171,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_info");
+            odbcConn.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2010,6 +2013,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_info");
+            odbcConn.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2033,6 +2037,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_info");
+            odbcConn.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2099,6 +2104,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_info");
+            odbcConn.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2170,6 +2176,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_info");
+            odbcConn.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2234,6 +2241,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_info");
+            odbcConn.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2306,6 +2314,7 @@ namespace WSClassLibrary
             myConnection.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_reports");
+            myConnection.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2369,6 +2378,7 @@ namespace WSClassLibrary
             myConnection.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_user_groups");
+            myConnection.Close();
 
             return myDataSet.Tables[0];
         }
