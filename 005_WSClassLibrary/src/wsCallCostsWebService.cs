@@ -832,7 +832,8 @@ namespace WSClassLibrary
 			wsgcio = new WebServiceGroupCheckInOut();
 			wsgcio = wmGetGroupCostCheckInOutDateTime(cost_begin_datetime,cost_end_datetime);
 			
-			string whereClause = "WHERE station in ("+smdr_station_list+") AND call_type ='OB' ";
+			string[] group_stations = smdr_station_list.Split(',');
+			string whereClause = "WHERE station in ("+String.Join(",", Array.ConvertAll(group_stations, s => "?"))+") AND call_type ='OB' ";
 			if(!cost_begin_datetime.Equals(""))
 			{
 				whereClause = whereClause + " AND begin_datetime > '"+ws.db_begin_datetime+"' ";
@@ -860,6 +861,7 @@ namespace WSClassLibrary
 			using (OdbcConnection connection2 = new OdbcConnection(connection))
 			using (OdbcCommand command = new OdbcCommand(query, connection2))
 			{
+				foreach(string station in group_stations) command.Parameters.AddWithValue("?", station);
 				if(!ws.end_datetime.Equals("")) command.Parameters.AddWithValue("?", ws.db_end_datetime);
 				connection2.Open();
 				OdbcDataReader reader = command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
@@ -1081,12 +1083,14 @@ namespace WSClassLibrary
 			string smdr_station_list = wm_get_station_list(group_id);
 
 			string squery;
+			string[] group_stations = smdr_station_list.Split(',');
 
 			squery = "SELECT MIN(begin_datetime) FROM calls "+
-					"WHERE station in ("+smdr_station_list+") ";
+					"WHERE station in ("+String.Join(",", Array.ConvertAll(group_stations, s => "?"))+") ";
 
 			OdbcCommand selectCommand = new OdbcCommand(squery,odbcConn);
 			selectCommand.CommandTimeout=30; //in seconds
+			foreach(string station in group_stations) selectCommand.Parameters.AddWithValue("?", station);
 			OdbcDataAdapter da = new OdbcDataAdapter();
 			da.SelectCommand = selectCommand;
 			odbcConn.Open();
@@ -2430,7 +2434,8 @@ namespace WSClassLibrary
 			wsgcio = new WebServiceGroupCheckInOut();
 			wsgcio = wmGetGroupCostCheckInOutDateTime(cost_begin_datetime,cost_end_datetime);
 			
-			string whereClause = "WHERE station in ("+smdr_station_list+") AND call_type ='OB' ";
+			string[] group_stations = smdr_station_list.Split(',');
+			string whereClause = "WHERE station in ("+String.Join(",", Array.ConvertAll(group_stations, s => "?"))+") AND call_type ='OB' ";
 			if(!cost_begin_datetime.Equals(""))
 			{
 				whereClause = whereClause + " AND begin_datetime > '"+ws.db_begin_datetime+"' ";
@@ -2457,6 +2462,7 @@ namespace WSClassLibrary
 			using (OdbcConnection connection2 = new OdbcConnection(ConnStr))
 			using (OdbcCommand command = new OdbcCommand(query, connection2))
 			{
+				foreach(string station in group_stations) command.Parameters.AddWithValue("?", station);
 				if(!ws.end_datetime.Equals("")) command.Parameters.AddWithValue("?", ws.db_end_datetime);
 				connection2.Open();
 				OdbcDataReader reader = command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
@@ -2564,7 +2570,8 @@ namespace WSClassLibrary
 			
 			smdr_station_list = wm_get_station_list(qs.group_id);
 
-			string whereClause = "WHERE station in ("+smdr_station_list+") AND call_type ='OB' ";
+			string[] group_stations = smdr_station_list.Split(',');
+			string whereClause = "WHERE station in ("+String.Join(",", Array.ConvertAll(group_stations, s => "?"))+") AND call_type ='OB' ";
 			
 			// start_date
 			start_date = qs.start_date;
@@ -2612,6 +2619,7 @@ namespace WSClassLibrary
 			using (OdbcConnection connection2 = new OdbcConnection(ConnStr))
 			using (OdbcCommand command = new OdbcCommand(query, connection2))
 			{
+				foreach(string station in group_stations) command.Parameters.AddWithValue("?", station);
 				connection2.Open();
 				OdbcDataReader reader = command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
 				
