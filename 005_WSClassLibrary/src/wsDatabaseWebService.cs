@@ -2510,7 +2510,6 @@ namespace WSClassLibrary
             {
                 odbcConn.Open();
                 i = myCommand.ExecuteNonQuery();
-                odbcConn.Close();
             }
             catch
             {
@@ -2518,6 +2517,7 @@ namespace WSClassLibrary
             }
             finally
             {
+                odbcConn.Close();
                 myCommand.Dispose();
             }
             return i;
@@ -2530,11 +2530,16 @@ namespace WSClassLibrary
             OdbcCommand myCommand = new OdbcCommand(strQuery, odbcConn);
             myCommand.CommandTimeout = 60;
 
-            odbcConn.Open();
-            o = myCommand.ExecuteScalar();
-            odbcConn.Close();
-
-            myCommand.Dispose();
+            try
+            {
+                odbcConn.Open();
+                o = myCommand.ExecuteScalar();
+            }
+            finally
+            {
+                odbcConn.Close();
+                myCommand.Dispose();
+            }
 
             return o.ToString();
         }
