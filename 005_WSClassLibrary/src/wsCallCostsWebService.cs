@@ -418,7 +418,7 @@ namespace WSClassLibrary
 			string mmss = "";			
 			long ticks = Int64.Parse(duration)*10000000;
 			DateTime date = new DateTime(ticks);
-			mmss = date.ToString("mm:ss");
+			mmss = (Int64.Parse(duration) / 60).ToString("00") + date.ToString(":ss");
 			return mmss;
 		}
 

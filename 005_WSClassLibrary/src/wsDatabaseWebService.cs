@@ -1749,7 +1749,7 @@ namespace WSClassLibrary
 
             DateTime timeSpan = new DateTime(duration7ticks);
 
-            status = timeSpan.ToString("mm:ss");
+            status = (long.Parse(duration) / 60).ToString("00") + timeSpan.ToString(":ss");
 
             return status;
         }
