@@ -163,7 +163,7 @@ namespace Tests
             Assert.True(Directory.GetFiles("/proc/self/fd").Length < before + 5);
         }
 
-        // The users' DataSet written back with wmUpdateUsers: a row added, renamed and deleted
+        // The users' DataSet written back with wmUpdateUsers: a row added (who logs in), renamed and deleted
         [Fact]
         public void UsersDataSetIsWrittenBack()
         {
@@ -176,7 +176,7 @@ namespace Tests
             {
                 t.Rows.Add("T4user", "x");
                 db.wmUpdateUsers(ds);
-                Assert.Equal(1, Count("smdr_users", "username = ?", new object[] { "T4user" }));
+                Assert.True(db.wmGetUserPermission("T4user", "x"));
                 t.Rows[0]["username"] = "T4user2";
                 db.wmUpdateUsers(ds);
                 Assert.Equal(1, Count("smdr_users", "username = ?", new object[] { "T4user2" }));

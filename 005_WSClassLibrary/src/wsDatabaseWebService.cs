@@ -139,7 +139,7 @@ namespace WSClassLibrary
             OdbcDataAdapter myDataAdapter = new OdbcDataAdapter();
             myDataAdapter.InsertCommand = new OdbcCommand(
                 "INSERT INTO smdr_users (username, password) " +
-                "Values(?, ?)", odbcConn);
+                "Values(?, PASSWORD(?))", odbcConn);
 
             myDataAdapter.InsertCommand.Parameters.Add("@username", OdbcType.VarChar, 30, "username");
             myDataAdapter.InsertCommand.Parameters.Add("@password", OdbcType.VarChar, 100, "password");
@@ -147,7 +147,7 @@ namespace WSClassLibrary
             myDataAdapter.UpdateCommand = new OdbcCommand(
                 "UPDATE smdr_users " +
                 "Set username = ?, " +
-                    "password = ? " +
+                    "password = PASSWORD(?) " +
                 "WHERE username = ?", odbcConn);
 
             myDataAdapter.UpdateCommand.Parameters.Add("@username", OdbcType.VarChar, 30, "username");
