@@ -57,7 +57,6 @@ namespace WSClassLibrary
 		}
 		
 		
-		[WebMethod(EnableSession = false)]
 		public string wmGetConnStr()
 		{
 			return ConnStr;
@@ -419,7 +418,7 @@ namespace WSClassLibrary
 			string mmss = "";			
 			long ticks = Int64.Parse(duration)*10000000;
 			DateTime date = new DateTime(ticks);
-			mmss = date.ToString("mm:ss");
+			mmss = (Int64.Parse(duration) / 60).ToString("00") + date.ToString(":ss");
 			return mmss;
 		}
 
@@ -436,6 +435,7 @@ namespace WSClassLibrary
 			odbcConn.Open();
 			DataSet ds = new DataSet();
 			da.Fill(ds, "smdr_stations");
+			odbcConn.Close();
 			return ds;
 		}
 
@@ -832,7 +832,8 @@ namespace WSClassLibrary
 			wsgcio = new WebServiceGroupCheckInOut();
 			wsgcio = wmGetGroupCostCheckInOutDateTime(cost_begin_datetime,cost_end_datetime);
 			
-			string whereClause = "WHERE station in ("+smdr_station_list+") AND call_type ='OB' ";
+			string[] group_stations = smdr_station_list.Split(',');
+			string whereClause = "WHERE station in ("+String.Join(",", Array.ConvertAll(group_stations, s => "?"))+") AND call_type ='OB' ";
 			if(!cost_begin_datetime.Equals(""))
 			{
 				whereClause = whereClause + " AND begin_datetime > '"+ws.db_begin_datetime+"' ";
@@ -860,6 +861,7 @@ namespace WSClassLibrary
 			using (OdbcConnection connection2 = new OdbcConnection(connection))
 			using (OdbcCommand command = new OdbcCommand(query, connection2))
 			{
+				foreach(string station in group_stations) command.Parameters.AddWithValue("?", station);
 				if(!ws.end_datetime.Equals("")) command.Parameters.AddWithValue("?", ws.db_end_datetime);
 				connection2.Open();
 				OdbcDataReader reader = command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
@@ -909,7 +911,6 @@ namespace WSClassLibrary
 		
 		
 		//nonquery
-		[WebMethod(Description = "Execute non query procedure and return rows affected number",EnableSession = false)]
 		public int wm_mysql_nquery(string sql)
 		{
 			int n_rows;
@@ -1082,12 +1083,14 @@ namespace WSClassLibrary
 			string smdr_station_list = wm_get_station_list(group_id);
 
 			string squery;
+			string[] group_stations = smdr_station_list.Split(',');
 
 			squery = "SELECT MIN(begin_datetime) FROM calls "+
-					"WHERE station in ("+smdr_station_list+") ";
+					"WHERE station in ("+String.Join(",", Array.ConvertAll(group_stations, s => "?"))+") ";
 
 			OdbcCommand selectCommand = new OdbcCommand(squery,odbcConn);
 			selectCommand.CommandTimeout=30; //in seconds
+			foreach(string station in group_stations) selectCommand.Parameters.AddWithValue("?", station);
 			OdbcDataAdapter da = new OdbcDataAdapter();
 			da.SelectCommand = selectCommand;
 			odbcConn.Open();
@@ -1704,11 +1707,11 @@ namespace WSClassLibrary
 			if(!is_tariff_reducida)
 			{
 				////full
-				s_charge_in = o_row["cin"].ToString();
-				s_seconds_in = o_row["tin"].ToString();
-				s_charge_out = o_row["csn"].ToString();
-				s_seconds_out = o_row["tsn"].ToString();
-				s_fraction = o_row["fsn"].ToString();
+				s_charge_in = o_cols["cin"].ToString();
+				s_seconds_in = o_cols["tin"].ToString();
+				s_charge_out = o_cols["csn"].ToString();
+				s_seconds_out = o_cols["tsn"].ToString();
+				s_fraction = o_cols["fsn"].ToString();
 																
 				s_charge_cmin = o_cols["cmin"].ToString();
 				s_seconds_cmin = o_cols["tmin"].ToString();
@@ -2431,7 +2434,8 @@ namespace WSClassLibrary
 			wsgcio = new WebServiceGroupCheckInOut();
 			wsgcio = wmGetGroupCostCheckInOutDateTime(cost_begin_datetime,cost_end_datetime);
 			
-			string whereClause = "WHERE station in ("+smdr_station_list+") AND call_type ='OB' ";
+			string[] group_stations = smdr_station_list.Split(',');
+			string whereClause = "WHERE station in ("+String.Join(",", Array.ConvertAll(group_stations, s => "?"))+") AND call_type ='OB' ";
 			if(!cost_begin_datetime.Equals(""))
 			{
 				whereClause = whereClause + " AND begin_datetime > '"+ws.db_begin_datetime+"' ";
@@ -2458,6 +2462,7 @@ namespace WSClassLibrary
 			using (OdbcConnection connection2 = new OdbcConnection(ConnStr))
 			using (OdbcCommand command = new OdbcCommand(query, connection2))
 			{
+				foreach(string station in group_stations) command.Parameters.AddWithValue("?", station);
 				if(!ws.end_datetime.Equals("")) command.Parameters.AddWithValue("?", ws.db_end_datetime);
 				connection2.Open();
 				OdbcDataReader reader = command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
@@ -2565,7 +2570,8 @@ namespace WSClassLibrary
 			
 			smdr_station_list = wm_get_station_list(qs.group_id);
 
-			string whereClause = "WHERE station in ("+smdr_station_list+") AND call_type ='OB' ";
+			string[] group_stations = smdr_station_list.Split(',');
+			string whereClause = "WHERE station in ("+String.Join(",", Array.ConvertAll(group_stations, s => "?"))+") AND call_type ='OB' ";
 			
 			// start_date
 			start_date = qs.start_date;
@@ -2613,6 +2619,7 @@ namespace WSClassLibrary
 			using (OdbcConnection connection2 = new OdbcConnection(ConnStr))
 			using (OdbcCommand command = new OdbcCommand(query, connection2))
 			{
+				foreach(string station in group_stations) command.Parameters.AddWithValue("?", station);
 				connection2.Open();
 				OdbcDataReader reader = command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
 				

@@ -102,7 +102,6 @@ namespace WSClassLibrary
         /// </summary>
 
 
-        [WebMethod(Description = "Returns Users Information", EnableSession = false)]
         public DataSet wmGetUsers()
         {
             OdbcCommand myCommand = new OdbcCommand("SELECT username, password FROM smdr_users", odbcConn);
@@ -112,6 +111,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_users");
+            odbcConn.Close();
             return myDataSet;
         }
 
@@ -139,23 +139,23 @@ namespace WSClassLibrary
             OdbcDataAdapter myDataAdapter = new OdbcDataAdapter();
             myDataAdapter.InsertCommand = new OdbcCommand(
                 "INSERT INTO smdr_users (username, password) " +
-                "Values(@username, @password)", odbcConn);
+                "Values(?, PASSWORD(?))", odbcConn);
 
             myDataAdapter.InsertCommand.Parameters.Add("@username", OdbcType.VarChar, 30, "username");
             myDataAdapter.InsertCommand.Parameters.Add("@password", OdbcType.VarChar, 100, "password");
 
             myDataAdapter.UpdateCommand = new OdbcCommand(
                 "UPDATE smdr_users " +
-                "Set username = @username, " +
-                    "password = @password " +
-                "WHERE username = @old_username", odbcConn);
+                "Set username = ?, " +
+                    "password = PASSWORD(?) " +
+                "WHERE username = ?", odbcConn);
 
             myDataAdapter.UpdateCommand.Parameters.Add("@username", OdbcType.VarChar, 30, "username");
             myDataAdapter.UpdateCommand.Parameters.Add("@password", OdbcType.VarChar, 100, "password");
 
             OdbcParameter parameter = myDataAdapter.UpdateCommand.Parameters.Add("@old_username", OdbcType.VarChar, 30, "username");
             parameter.SourceVersion = DataRowVersion.Original;
-            myDataAdapter.DeleteCommand = new OdbcCommand("DELETE FROM smdr_users WHERE username = @username", odbcConn);
+            myDataAdapter.DeleteCommand = new OdbcCommand("DELETE FROM smdr_users WHERE username = ?", odbcConn);
             parameter = myDataAdapter.DeleteCommand.Parameters.Add("@username",
                 OdbcType.VarChar, 30, "username");
 
@@ -1087,6 +1087,7 @@ namespace WSClassLibrary
             myConnection.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_user_groups");
+            myConnection.Close();
 
             return myDataSet;
         }
@@ -1170,6 +1171,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_info");
+            odbcConn.Close();
 
             return myDataSet.Tables[0];
         }
@@ -1539,7 +1541,6 @@ namespace WSClassLibrary
 
         #endregion trunk_summary
 
-        [WebMethod(Description = "Gets result data table from database query", EnableSession = false)]
         public DataTable wmGetQueryResultDataTable(string query)
         {
             OdbcCommand myCommand = new OdbcCommand(query, odbcConn);
@@ -1748,7 +1749,7 @@ namespace WSClassLibrary
 
             DateTime timeSpan = new DateTime(duration7ticks);
 
-            status = timeSpan.ToString("mm:ss");
+            status = (long.Parse(duration) / 60).ToString("00") + timeSpan.ToString(":ss");
 
             return status;
         }
@@ -2012,6 +2013,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_info");
+            odbcConn.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2035,6 +2037,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_info");
+            odbcConn.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2101,6 +2104,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_info");
+            odbcConn.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2172,6 +2176,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_info");
+            odbcConn.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2236,6 +2241,7 @@ namespace WSClassLibrary
             odbcConn.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_info");
+            odbcConn.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2308,6 +2314,7 @@ namespace WSClassLibrary
             myConnection.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_reports");
+            myConnection.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2371,6 +2378,7 @@ namespace WSClassLibrary
             myConnection.Open();
             DataSet myDataSet = new DataSet();
             myDataAdapter.Fill(myDataSet, "smdr_user_groups");
+            myConnection.Close();
 
             return myDataSet.Tables[0];
         }
@@ -2491,7 +2499,6 @@ namespace WSClassLibrary
         }
 
 
-        [WebMethod(Description = "Execute non query procedure and return rows affected number", EnableSession = false)]
         public int wmxExecuteNonQuery(string sql)
         {
             int i = 0;
@@ -2503,7 +2510,6 @@ namespace WSClassLibrary
             {
                 odbcConn.Open();
                 i = myCommand.ExecuteNonQuery();
-                odbcConn.Close();
             }
             catch
             {
@@ -2511,12 +2517,12 @@ namespace WSClassLibrary
             }
             finally
             {
+                odbcConn.Close();
                 myCommand.Dispose();
             }
             return i;
         }
 
-        [WebMethod(Description = "Execute scalar query procedure", EnableSession = false)]
         public string wmxExecuteScalar(string strQuery)
         {
             Object o = null;
@@ -2524,11 +2530,16 @@ namespace WSClassLibrary
             OdbcCommand myCommand = new OdbcCommand(strQuery, odbcConn);
             myCommand.CommandTimeout = 60;
 
-            odbcConn.Open();
-            o = myCommand.ExecuteScalar();
-            odbcConn.Close();
-
-            myCommand.Dispose();
+            try
+            {
+                odbcConn.Open();
+                o = myCommand.ExecuteScalar();
+            }
+            finally
+            {
+                odbcConn.Close();
+                myCommand.Dispose();
+            }
 
             return o.ToString();
         }
@@ -4798,7 +4809,7 @@ namespace WSClassLibrary
             string returnedPrintingScript  = "";
             System.Text.StringBuilder myScript = new System.Text.StringBuilder();
             myScript.Append("<script language='javascript'>");
-            myScript.Append("window.open('" + redirectStr + "', 'PrintingPopUp',");
+            myScript.Append("window.open('" + HttpUtility.JavaScriptStringEncode(redirectStr) + "', 'PrintingPopUp',");
             myScript.Append("'top=0, left=0, width=680, height=520, menubar=no,toolbar=no,status=1,resizable=yes,scrollbars=yes,location=no');");
             myScript.Append("</script>");
              
