@@ -527,7 +527,7 @@ namespace WSClassLibrary
             dbcv.begin_datetime = dbfields[3] + " " + dbfields[4];
 
             dbcv.duration_seconds = dbfields[5];
-            dbcv.duration_minutes = System.Convert.ToString(System.Convert.ToInt32(dbfields[5]) / 60 + 1);
+            dbcv.duration_minutes = System.Convert.ToString((System.Convert.ToInt32(dbfields[5]) + 59) / 60);
 
             dbcv.number_dialed = dbfields[6];
 
