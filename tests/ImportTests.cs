@@ -156,6 +156,20 @@ namespace Tests
             p.back_page(null, EventArgs.Empty);
             Assert.Equal("/cdxcfg10.aspx", HttpContext.Current.Response.RedirectLocation);
         }
+
+        [Fact]
+        public void AFileWhoseNameHoldsDataIsReadFromTheDataFolder()
+        {
+            const string other = "t6data.txt";
+            File.Copy(Data, Path.Combine(Path.GetDirectoryName(Data), other), true);
+            try
+            {
+                Assert.Contains("Registros leídos: 6", Import(other, "2009"));
+                var p = Page<MiroVo.ImportInfoPage>("wm11data.aspx", other);
+                Assert.Contains("<br/>6|C 7604 IN JU08/03/36 12:00                            |<br/>", p.read_data_from_file());
+            }
+            finally { File.Delete(Path.Combine(Path.GetDirectoryName(Data), other)); }
+        }
     }
 }
 

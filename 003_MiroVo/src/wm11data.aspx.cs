@@ -92,6 +92,7 @@ namespace MiroVo
 			if(filMyFile.PostedFile != null)
 			{
 				fileName = filMyFile.PostedFile.FileName.ToString();
+				fileName = fileName.Substring(fileName.LastIndexOfAny(new char[] {'\\', '/'})+1);
 			}
 			return fileName;
 		}
@@ -132,7 +133,7 @@ namespace MiroVo
 
 			if(fileName.Contains("data"))
 			{
-				sourcePath = fileName;
+				sourcePath = Server.MapPath("data/velnovex/" + fileName).ToString();
 			}
 			else
 			{
