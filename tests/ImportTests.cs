@@ -170,6 +170,16 @@ namespace Tests
             }
             finally { File.Delete(Path.Combine(Path.GetDirectoryName(Data), other)); }
         }
+
+        [Fact]
+        public void AnImportKeepsItsLinesWhileAnotherUserImports()
+        {
+            var first = Page<MiroVo.ImportDataPage>("cdxcfg10.aspx", Name);
+            first.wmReadImportDataFromFileToList(Data);
+            Import(Name, "2009");
+            // the lines that the first user's import goes on to insert
+            Assert.Equal(6, ((System.Collections.Generic.IList<string>)typeof(MiroVo.ImportDataPage).GetField("dataList").GetValue(first)).Count);
+        }
     }
 }
 

@@ -663,7 +663,7 @@ namespace MiroVo
 			update_import_result(import_msg);
 		}
 
-		public static IList<string> dataList = new List<string>();
+		public IList<string> dataList = new List<string>();
 
 
 		public string wmReadImportDataFromFileToList(string sourcePath)
