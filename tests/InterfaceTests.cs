@@ -59,6 +59,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ExecuteProcessRunsJavawOnceInItsFolderAndReturnsTheExitCode()
+        {
+            File.Delete(Log);
+            string output;
+            var site = Path.Combine(Site.Top, "site");
+            Assert.Equal(0, new MiroVo.ComponentInterfaceProcess().wmxExecuteProcess(Path.Combine(Site.Top, "stubs", "javaw", "javaw"), "updater.jar", site, 5000, out output));
+            Assert.Equal(new[] { site + "|updater.jar" }, File.ReadAllLines(Log));
+            File.Delete(Log);
+        }
+
+        [Fact]
         public void ButtonsAreEnabledAsTheSecurityEnvironmentSays()
         {
             Button[] buttons; Label[] status;

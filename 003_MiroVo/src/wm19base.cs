@@ -125,14 +125,14 @@ namespace MiroVo
 										string cmdParams,
 										string workingDirectory,
 										int timeout,
-										string stdOutput)
+										out string stdOutput)
 		{
-			using (Process process = Process.Start(new ProcessStartInfo(cmd,cmdParams)))
+			using (Process process = new Process { StartInfo = new ProcessStartInfo(cmd,cmdParams) })
 			{
 				process.StartInfo.WorkingDirectory = workingDirectory;
 				process.StartInfo.CreateNoWindow = false;
 				process.StartInfo.UseShellExecute = false;
-				process.StartInfo.RedirectStandardOutput = false;
+				process.StartInfo.RedirectStandardOutput = true;
 				process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
 				process.Start();
 				stdOutput = process.StandardOutput.ReadToEnd();
