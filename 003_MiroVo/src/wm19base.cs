@@ -79,7 +79,8 @@ namespace MiroVo
 			msg = msg + "";
 			wsdb.wmxWriteLog(moduleName,msg);
 
-			System.Diagnostics.Process.Start(startInfo.FileName, cmdParams);
+			startInfo.Arguments = cmdParams;
+			System.Diagnostics.Process.Start(startInfo);
 
 		}
 
