@@ -113,7 +113,7 @@ namespace RenneBexFrontEnd
 
         if (!printf.Checked)
         {
-          Response.Redirect(redirURL);
+          Response.Redirect(redirURL, false);
         }
         else
         {
