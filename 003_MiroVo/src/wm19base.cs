@@ -79,7 +79,8 @@ namespace MiroVo
 			msg = msg + "";
 			wsdb.wmxWriteLog(moduleName,msg);
 
-			System.Diagnostics.Process.Start(startInfo.FileName, cmdParams);
+			startInfo.Arguments = cmdParams;
+			System.Diagnostics.Process.Start(startInfo);
 
 		}
 
@@ -125,14 +126,14 @@ namespace MiroVo
 										string cmdParams,
 										string workingDirectory,
 										int timeout,
-										string stdOutput)
+										out string stdOutput)
 		{
-			using (Process process = Process.Start(new ProcessStartInfo(cmd,cmdParams)))
+			using (Process process = new Process { StartInfo = new ProcessStartInfo(cmd,cmdParams) })
 			{
 				process.StartInfo.WorkingDirectory = workingDirectory;
 				process.StartInfo.CreateNoWindow = false;
 				process.StartInfo.UseShellExecute = false;
-				process.StartInfo.RedirectStandardOutput = false;
+				process.StartInfo.RedirectStandardOutput = true;
 				process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
 				process.Start();
 				stdOutput = process.StandardOutput.ReadToEnd();
@@ -560,6 +561,7 @@ namespace MiroVo
 			if(filMyFile.PostedFile != null)
 			{
 				fileName = filMyFile.PostedFile.FileName.ToString();
+				fileName = fileName.Substring(fileName.LastIndexOfAny(new char[] {'\\', '/'})+1);
 			}
 			return fileName;
 		}
@@ -583,7 +585,7 @@ namespace MiroVo
 
 			if(fileName.Contains("data"))
 			{
-				sourcePath = fileName;
+				sourcePath = Server.MapPath("data/velnovex/" + fileName).ToString();
 			}
 			else
 			{
@@ -662,7 +664,7 @@ namespace MiroVo
 			update_import_result(import_msg);
 		}
 
-		public static IList<string> dataList = new List<string>();
+		public IList<string> dataList = new List<string>();
 
 
 		public string wmReadImportDataFromFileToList(string sourcePath)
