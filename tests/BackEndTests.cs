@@ -44,6 +44,16 @@ namespace Tests
             return p;
         }
 
+        // The same request with the page's own OnInit run: its access check fails here as on the site
+        internal static T Init<T>(T p) where T : System.Web.UI.Page
+        {
+            var head = new HtmlHead();
+            p.Controls.Add(head);
+            Call(head, "OnInit", EventArgs.Empty);
+            typeof(System.Web.UI.Page).GetMethod("OnInit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(p, new object[] { EventArgs.Empty });
+            return p;
+        }
+
         internal static void Call(object p, string handler, params object[] args) =>
             p.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(p, args);
 
@@ -281,6 +291,38 @@ namespace Tests
                 Assert.Contains("Usuario no autorizado", page.Body);
                 Assert.DoesNotContain("HtmlTable1", page.Body);
             }
+        }
+
+        // After the access check in OnInit fails, an add with valid inputs writes no row
+        [Fact]
+        public void AddsAfterARefusedCheckWriteNothing()
+        {
+            var cases = new (Action add, string from, string where, object key)[] {
+                (() => Add(Init(Open<EditStationsPage>("cdxcfg01.aspx")), "tbStation", "7401", "tbFirst", "Ana", "tbLast", "T4"), "smdr_stations", "station = ?", "7401"),
+                (() => Add(Init(Open<EditSMDRGroupsPage>("EditSMDRGroups.CS.aspx")), "Textbox3", "T4 grupo", "Textbox4", "ventas"), "smdr_groups", "group_name = ?", "T4 grupo"),
+                (() => Add(Init(Open<EditGroupStationsPage>("cdxcfg07.aspx", "func=edit_members&group_id=7499&submit=edit_data")), "h_group_id", "7499", "dd_group_id", "7402"), "group_station_map", "group_id = ?", "7499"),
+                (() => Add(Init(Open<EditUsersPage>("EditUsers.CS.aspx")), "Textbox3", "T4user", "Textbox4", "x", "TextboxAN", "Ana T4", "DDgrupos", "1"), "smdr_users", "username = ?", "T4user"),
+                (() => Add(Init(Open<EditUserGroupsPage>("EditUserGroups.CS.aspx")), "Textbox3", "T4 grupo", "dd_tb4", "40"), "smdr_user_groups", "user_group_name = ?", "T4 grupo"),
+                (() => Add(Init(Open<EditReportSecurityPage>("EditReportSecurityPage.aspx")), "Textbox3", "ASP.T4Page", "dd_tb4", "40"), "smdr_reports", "report_name = ?", "ASP.T4Page"),
+                (() => Add(Init(Open<EditSettingsPage>("EditSettingsPage.aspx")), "Textbox3", "T4_setting", "Textbox4", "uno"), "setting", "name = ?", "T4_setting"),
+                (() => Add(Init(Open<EditCallCostPage>("EditCallCostPage.aspx")), "tbCode", "7401", "tbTier", "1", "tbCost", "0,25", "tbTime", "30", "tbDesc", "T4"), "call_cost", "area_code_pattern = ?", "7401"),
+                (() => Add(Init(Open<EditBandasPage>("EditBandasPage.aspx")), "tb2", "T4", "tb4", "08:00", "tb5", "20:00", "dd_tb6", "N", "dd_tb7", "S", "tb8", "diurno"), "bandas", "tbh = ?", "T4"),
+                (() => Add(Init(Open<EditBandasTbxPage>("EditBandasTbxPage.aspx")), "tb2", "T4", "tb4", "08:00", "tb5", "20:00", "dd_tb6", "N", "dd_tb7", "D", "tb8", "x", "tb9", "1", "tb10", "2", "tb11", "3", "tb12", "4"), "bandas_tbx", "tbh = ?", "T4"),
+                (() => Add(Init(Open<EditCarriersPage>("EditCarriersPage.aspx")), "tb2", "T401", "tb3", "A", "tb4", "1740", "tb6", "100", "tb8", "t4 carrier"), "carriers", "carrier = ?", "T401"),
+                (() => Add(Init(Open<EditLineasPage>("EditLineasPage.aspx")), "tb2", "7401", "tb3", "A", "tb4", "555-7401", "tb6", "@", "tb8", "t4 linea"), "lineas", "linea = ?", "7401"),
+                (() => Add(Init(Open<EditDestinosLocPage>("EditDestinosLocPage.aspx")), "tb2", "7401", "tb3", "1", "tb4", "1", "tb5", "r", "tb8", "t4 local"), "destinos_loc", "carac = ?", "7401"),
+                (() => Add(Init(Open<EditDestinosNacPage>("EditDestinosNacPage.aspx")), "tb0", "T4 PROV", "tb1", "T4 CIUDAD", "tb2", "7401", "tb3", "1", "tb4", "1", "tb5", "34", "tb6", "36", "tb7", "58", "tb8", "22"), "destinos_nac", "carac = ?", "7401"),
+                (() => Add(Init(Open<EditDestinosIntPage>("EditDestinosIntPage.aspx")), "tb2", "7401", "tb3", "21", "tb4", "1", "tb5", "r", "tb8", "t4 pais"), "destinos_int", "carac = ?", "7401"),
+                (() => Add(Init(Open<EditDestinosEspPage>("EditDestinosEspPage.aspx")), "tb2", "7401", "tb3", "61", "tb4", "1", "tb6", "C", "tb8", "t4 celular"), "destinos_esp", "carac = ?", "7401") };
+            var written = new System.Collections.Generic.List<string>();
+            foreach (var c in cases)
+                try
+                {
+                    c.add();
+                    if (Count(c.from, c.where, new[] { c.key }) != 0) written.Add(c.from);
+                }
+                finally { Db.Exec("delete from " + c.from + " where " + c.where, c.key); }
+            Assert.Empty(written);
         }
 
         // The simple tariff's number checks: a cost with a dot or seconds that are no number are stopped

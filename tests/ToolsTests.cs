@@ -110,6 +110,31 @@ namespace Tests
             });
         }
 
+        // After the access check in OnInit fails, neither wizard writes a cargos row and the city choice
+        // leads to no generator page
+        [Fact]
+        public void ARefusedCheckStopsTheWizardsAndTheCityChoice()
+        {
+            var values = new[] { "30", "60", "0,11", "0,12", "0,13", "0,14", "0,15", "0,16", "0,5", "1,1", "1,2", "1,3", "1,4", "1,5", "1,6" };
+            KeepingCargos(() =>
+            {
+                Db.Exec("delete from cargos where cargo = '1'");
+                BackEndTests.Init(Wizard<EvvaTia.ConfigWizardPage>("ConfigWizardPage.aspx", values)).submit_Click(null, EventArgs.Empty);
+                Handler(BackEndTests.Init(Wizard<EvvaTia.ToolsWizardPage>("ToolsWizardPage.aspx", values)), "DoAddDataRow");
+                Assert.Null(Cargo("1"));
+            });
+
+            var page = Web.Page<EvvaTia.CreateTablesPage>("CreateTablesPage.aspx");
+            foreach (var id in new[] { "HtmlTable1", "HtmlTable2" }) Web.Set(page, id, new HtmlTable());
+            Web.Set(page, "error_session_info", new Label());
+            Web.Set(page, "provincia", new DropDownList());
+            Web.Set(page, "ciudad", new DropDownList());
+            Web.Set<HtmlInputControl>(page, "func", new HtmlInputHidden { Value = "config_destinos" });
+            Web.Set(page, "Button1", new Button { Text = "Locales" });
+            Handler(BackEndTests.Init(page), "Button1_Click");
+            Assert.Null(System.Web.HttpContext.Current.Response.RedirectLocation);
+        }
+
         [Fact]
         public void ToolsButtonsLeadToSelfDiagnosisActivityLogAndHelp()
         {

@@ -108,6 +108,7 @@ namespace EvvaTia
 		{
             // no auth info present
             // disable buttons and inputs
+            wmxSetBackEndMode( 0 );
             wmxShowInfoAuth();
             // When the auth lookup throws, this gets the exception text and the submit button
             // together with the false flag.
@@ -145,6 +146,7 @@ namespace EvvaTia
           // check security info
           if (rsi.b_allowed == false)
           {
+              ths.wmxSetBackEndMode( 0 );
               ths.wmxShowInfoAuth();
               return rsi; // nothing to do
           }

@@ -54,6 +54,7 @@ public class EditBandasPage : System.Web.UI.Page
         }
         catch (Exception ex)
         {
+            wmxSetBackEndMode(0);
             wmxShowInfoAuth();
             wsdb.wmxBackEndResponseSecurityInfo(false,ex.Message,null);
         }//end of catch
@@ -73,6 +74,7 @@ public class EditBandasPage : System.Web.UI.Page
             = wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
         if (!si.b_allowed)
         {
+            ths.wmxSetBackEndMode(0);
             ths.wmxShowInfoAuth();
             return si;
         }//end of if not allowed

@@ -39,6 +39,7 @@ namespace EvvaTia
 			try {
 				this.velrozaOnInitContext(this);
 			} catch (Exception ex) {
+				this.velrozaSetBackEndMode(0);
 				this.velrozaShowInfoAuth();
 				this.wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, null);
 			}
@@ -51,6 +52,7 @@ namespace EvvaTia
 		public ReportSecurityInfo velrozaOnInitContext(EditCallCostPage ths) {
 			ReportSecurityInfo ret = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 			if (!ret.b_allowed) {
+				ths.velrozaSetBackEndMode(0);
 				ths.velrozaShowInfoAuth();
 				return ret;
 			}

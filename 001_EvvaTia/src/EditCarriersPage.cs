@@ -51,6 +51,7 @@ namespace EvvaTia
 			}
 			catch(Exception ee)
 			{
+				wmxSetBackEndMode( 0 );
 				wmxShowInfoAuth();
 				wsdb.wmxBackEndResponseSecurityInfo( false, ee.Message, null );
 			}
@@ -67,6 +68,7 @@ namespace EvvaTia
 			ReportSecurityInfo info = wsdb.wmxGetReportInfoAuth( rpt );
 			if(!info.b_allowed) 
 			{
+				ths.wmxSetBackEndMode( 0 );
 				ths.wmxShowInfoAuth();
 				return info;
 			}

@@ -53,6 +53,7 @@ public class EditDestinosEspPage : System.Web.UI.Page
         }
         catch (Exception ex)
         {
+            wmxSetBackEndMode(0);
             wmxShowInfoAuth();
             wsdb.wmxBackEndResponseSecurityInfo(false,ex.Message,null);
         }//end of catch
@@ -72,6 +73,7 @@ public class EditDestinosEspPage : System.Web.UI.Page
             = wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
         if (!si.b_allowed)
         {
+            ths.wmxSetBackEndMode(0);
             ths.wmxShowInfoAuth();
             return si;
         }//end of if not allowed

@@ -35,6 +35,7 @@ namespace EvvaTia {
       try {
         this.wmxOnInitContext(this);      
       } catch( Exception ex ) { 
+        this.wmxSetBackEndMode( 0 );
         this.wmxShowInfoAuth();
 			  this.wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, null);
       }
@@ -46,6 +47,7 @@ namespace EvvaTia {
 			ReportSecurityInfo rsi = new ReportSecurityInfo(); 
 			rsi = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
       if( rsi.b_allowed == false ) { 
+        ths.wmxSetBackEndMode( 0 );
         ths.wmxShowInfoAuth();
         return rsi; 
       }      

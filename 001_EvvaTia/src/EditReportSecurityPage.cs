@@ -35,6 +35,7 @@ namespace EvvaTia {
 			try {
 				this.velrozaOnInitContext(this);
 			} catch (Exception ex) {
+				this.velrozaSetBackEndMode(0);
 				this.velrozaShowInfoAuth();
 				this.wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, null);
 			}
@@ -47,6 +48,7 @@ namespace EvvaTia {
 		public ReportSecurityInfo velrozaOnInitContext(EditReportSecurityPage ths) {
 			ReportSecurityInfo ret = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 			if (!ret.b_allowed) {
+				ths.velrozaSetBackEndMode(0);
 				ths.velrozaShowInfoAuth();
 				return ret;
 			}

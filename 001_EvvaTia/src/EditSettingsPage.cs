@@ -34,6 +34,7 @@ namespace EvvaTia {
 			try {
 				this.velrozaOnInitContext(this);
 			} catch (Exception ex) {
+				this.velrozaSetBackEndMode(0);
 				this.velrozaShowInfoAuth();
 				this.wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, null);
 			}
@@ -46,6 +47,7 @@ namespace EvvaTia {
 		public ReportSecurityInfo velrozaOnInitContext(EditSettingsPage ths) {
 			ReportSecurityInfo ret = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 			if (!ret.b_allowed) {
+				ths.velrozaSetBackEndMode(0);
 				ths.velrozaShowInfoAuth();
 				return ret;
 			}

@@ -44,6 +44,7 @@ namespace EvvaTia
 			}
 			catch (Exception ex)
 			{
+				wmxSetBackEndMode(0);
 				wmxShowInfoAuth();
 				wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, (Button) null);
 			}
@@ -60,6 +61,7 @@ namespace EvvaTia
 
 			if (wmxReportSecurity.b_allowed == false)
 			{
+				ths.wmxSetBackEndMode(0);
 				ths.wmxShowInfoAuth();
 				return wmxReportSecurity;
 			}

@@ -94,6 +94,7 @@ namespace EvvaTia
 			}
 			catch (Exception ex)
 			{
+				wmxSetBackEndMode(0);
 				wmxShowInfoAuth();
 				wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, submit_button);
 			}
@@ -115,6 +116,7 @@ namespace EvvaTia
             // Verificar la validez de los datos del usuario.
             if ( !i.b_allowed )
             {
+                ths.wmxSetBackEndMode(0);
                 ths.wmxShowInfoAuth();
                 return i;
             }
