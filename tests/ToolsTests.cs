@@ -101,12 +101,19 @@ namespace Tests
             {
                 Db.Exec("delete from cargos where cargo in ('2', '3')");
                 Db.Exec("insert into cargos (cargo, cin, dscr) values ('3', 9, 'T5 KEEP')");
-                var page = Wizard<EvvaTia.ConfigWizardPage>("ConfigWizardPage.aspx",
-                    "30", "60", "0,11", "", "abc", "0,14", "0,15", "0,16", "0,5", "1,1", "1,2", "1,3", "1,4", "1,5", "1,6");
+                var values = new[] { "30", "60", "0,11", "", "abc", "0,14", "0,15", "0,16", "0,5", "1,1", "1,2", "1,3", "1,4", "1,5", "1,6" };
+                string Info(object p) => ((Label)p.GetType().GetField("label_result_info", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(p)).Text;
+                var page = Wizard<EvvaTia.ConfigWizardPage>("ConfigWizardPage.aspx", values);
                 page.submit_Click(null, EventArgs.Empty);
                 Assert.Null(Cargo("2"));
                 Assert.Equal("T5 KEEP", Db.Scalar("select dscr from cargos where cargo = '3'"));
                 Assert.Equal("0.1400", Db.Scalar("select cin from cargos where cargo = '4'").ToString());
+                Assert.Contains("Datos no válidos</b>: 2 registros no procesados", Info(page));
+
+                // the tools page's wizard says the same of the rows it skips
+                var tools = Wizard<EvvaTia.ToolsWizardPage>("ToolsWizardPage.aspx", values);
+                Handler(tools, "DoAddDataRow");
+                Assert.Contains("Datos no válidos</b>: 2 registros no procesados", Info(tools));
             });
         }
 

@@ -235,6 +235,9 @@ namespace EvvaTia
 
           try
           {
+              // rows that fail the validators are not written; they are counted for the message
+              int skipped = 0;
+
               // Runs 12 slots by 3 kinds, so one submit makes 36 delete+insert pairs. The keys are
               // 1..12 for kind 0, 61..72 for kind 1 and 21..32 for kind 2, so slot 1 writes keys
               // 1, 61 and 21.
@@ -271,11 +274,19 @@ namespace EvvaTia
                           // reload
                           this.BindDataGrid();
                       }
+                      else
+                      {
+                          skipped++;
+                      }
                   }
               }
 
               // set intro info text
               label_result_info.Text = "<font color=\"green\"><b>Datos ingresados</b>: procesados correctamente</font>";
+              if (skipped > 0)
+              {
+                  label_result_info.Text = "<font color=\"red\"><b>Datos no válidos</b>: " + skipped + " registros no procesados; verifique los valores ingresados</font>";
+              }
 
           }
           catch (Exception exp)

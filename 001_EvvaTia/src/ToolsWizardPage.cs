@@ -191,6 +191,9 @@ namespace EvvaTia
 				return;
 			}
 
+			// Rows that fail the validators are not written; they are counted for the message.
+			int skipped = 0;
+
 			// Builds 36 rows from the wizard fields, three per pass of i: gate ID i (1 to 12),
 			// event ID 60+i (61 to 72) and interval ID 20+i (21 to 32). For i = 3 the rows are 3,
 			// 63 and 23, in that order. The inner order only affects the write order, because each
@@ -237,11 +240,19 @@ namespace EvvaTia
 						clearDataRow();
 						BindDataGrid();
 					}
+					else
+					{
+						skipped++;
+					}
 				} // for j
 			} // for i
-			// This message is set after the loop whether or not any row passed validation. A row
-			// that fails is skipped with no message of its own.
+			// The success message holds only when every row passed validation; otherwise it names
+			// how many rows were skipped.
 			label_result_info.Text = "<font color=\"green\"><b>Datos ingresados</b>: procesados correctamente</font>";
+			if (skipped > 0)
+			{
+				label_result_info.Text = "<font color=\"red\"><b>Datos no válidos</b>: " + skipped + " registros no procesados; verifique los valores ingresados</font>";
+			}
 		}
 
 		/// <summary>
