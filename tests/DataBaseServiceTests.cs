@@ -26,7 +26,7 @@ namespace Tests
             file.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"inBackupFile\"", FileName = "\"\"" };
             form.Add(file);
             form.Add(new StringContent("x"), button);
-            return WebUtility.HtmlDecode(client.PostAsync(Site.Root + "DataBaseServicePage.aspx", form).Result.Content.ReadAsStringAsync().Result);
+            return client.PostAsync(Site.Root + "DataBaseServicePage.aspx", form).Result.Content.ReadAsStringAsync().Result;
         }
 
         // The scripts run after the page answers: waits for what they do
@@ -74,10 +74,16 @@ namespace Tests
                 Assert.Contains("<font color='green'><i><b>UPDATE " + update + "</b>", Press("update_button", "inUpdatePath", @"C:\fakepath\t5_update.sql"));
                 WaitFor(() => "dos".Equals(Db.Scalar("select value from setting where name = 'T5 update'")));
 
-                // a file name the shell would read as a command is refused
+                // a path written with forward slashes names the file of data/update too
+                Db.Exec("delete from setting where name = 'T5 update'");
+                Assert.Contains("<font color='green'><i><b>UPDATE " + update + "</b>", Press("update_button", "inUpdatePath", "C:/Users/ana/t5_update.sql"));
+                WaitFor(() => "dos".Equals(Db.Scalar("select value from setting where name = 'T5 update'")));
+
+                // a file name the shell would read as a command is refused, and shown as written
                 var refused = Press("update_button", "inUpdatePath", "t5&update.sql");
                 Assert.Contains("#tsh_info[44]:</b><br/>ruta no válida", refused);
                 Assert.Contains("<font color='red'><i><b>UPDATE ", refused);
+                Assert.Contains("t5&amp;update.sql</b>", refused);
             }
             finally
             {

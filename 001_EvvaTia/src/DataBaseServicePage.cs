@@ -231,9 +231,9 @@ namespace EvvaTia
 		}
 		
 		private void update_Result(string updateFileName, bool done) {
-			string info = "<font color='red'><i><b>UPDATE " + updateFileName + "</b></i></font>";
+			string info = "<font color='red'><i><b>UPDATE " + HttpUtility.HtmlEncode(updateFileName) + "</b></i></font>";
 			if (done) {
-				info = "<font color='green'><i><b>UPDATE " + updateFileName + "</b></i></font>";
+				info = "<font color='green'><i><b>UPDATE " + HttpUtility.HtmlEncode(updateFileName) + "</b></i></font>";
 			}
 			this.update_import_result(info);
 		}
@@ -247,9 +247,9 @@ namespace EvvaTia
 		}
 		
 		private void restore_Result(string restoreFileName, bool done) {
-			string info = "<font color='red'><i><b>RESTORE " + restoreFileName + "</b></i></font>";
+			string info = "<font color='red'><i><b>RESTORE " + HttpUtility.HtmlEncode(restoreFileName) + "</b></i></font>";
 			if (done) {
-				info = "<font color='green'><i><b>RESTORE " + restoreFileName + "</b></i></font>";
+				info = "<font color='green'><i><b>RESTORE " + HttpUtility.HtmlEncode(restoreFileName) + "</b></i></font>";
 			}
 			this.update_import_result(info);		
 		}
@@ -261,8 +261,12 @@ namespace EvvaTia
 			ret = update_path;
 
 			if (ret != null && !ret.Equals("")) {
-				slash = ret.LastIndexOf('\\');
-				if (slash >= 0) {
+				// the file name is what follows the last '\' or '/'; a parent folder ("..") names no file
+				slash = ret.LastIndexOfAny(new char[] { '\\', '/' });
+				if (ret.Substring(slash + 1).Equals("..")) {
+					ret = "";
+				}
+				else if (slash >= 0) {
 					ret = ret.Substring(slash);
 					ret = Server.MapPath("data/update/" + ret).ToString();
 				}
@@ -304,8 +308,12 @@ namespace EvvaTia
 			ret = restore_path;
 			
 			if (ret != null && !ret.Equals("")) {
-				slash = ret.LastIndexOf('\\');
-				if (slash >= 0) {
+				// the file name is what follows the last '\' or '/'; a parent folder ("..") names no file
+				slash = ret.LastIndexOfAny(new char[] { '\\', '/' });
+				if (ret.Substring(slash + 1).Equals("..")) {
+					ret = "";
+				}
+				else if (slash >= 0) {
 					ret = ret.Substring(slash);
 					ret = Server.MapPath("data/backup/" + ret).ToString();
 				}
