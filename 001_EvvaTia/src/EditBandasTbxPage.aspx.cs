@@ -269,6 +269,7 @@ public class EditBandasTbxPage : System.Web.UI.Page
         this.HtmlTable2.Visible = false;
         this.DataGrid1.EditItemIndex = e.Item.ItemIndex;
         this.BindDataGrid();
+        this.enableAddDataRow(false);//BindDataGrid shows the add row again
     }//end of DataGrid1_EditCommand
 
     //******************************************

@@ -258,6 +258,8 @@ namespace EvvaTia
 			// on DataBind.
 			this.DataGrid1.EditItemIndex = e.Item.ItemIndex;
 			this.BindDataGrid();
+			// BindDataGrid shows the add row again; it stays hidden while a row is edited
+			this.enableAddDataRow(false);
 
 			return;
 		}

@@ -171,6 +171,7 @@ namespace EvvaTia
 			HtmlTable2.Visible = false;
 			DataGrid1.EditItemIndex = e.Item.ItemIndex;
 			BindDataGrid();
+			enableAddDataRow( false ); // BindDataGrid shows the add row again
 		}
 
 		protected void DataGrid1_UpdateCommand(object sender, DataGridCommandEventArgs e)

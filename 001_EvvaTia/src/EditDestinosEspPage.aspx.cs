@@ -228,6 +228,7 @@ public class EditDestinosEspPage : System.Web.UI.Page
         this.HtmlTable2.Visible = false;
         this.DataGrid1.EditItemIndex = e.Item.ItemIndex;
         this.BindDataGrid();
+        this.enableAddDataRow(false);//BindDataGrid shows the add row again
     }//end of DataGrid1_EditCommand
 
     //******************************************

@@ -153,6 +153,7 @@ namespace EvvaTia {
   		this.HtmlTable2.Visible = false;
   		DataGrid1.EditItemIndex=e.Item.ItemIndex;
   		BindDataGrid();
+  		this.enableAddDataRow(false); // BindDataGrid shows the add row again
 	  }
 
 	  protected void DataGrid1_UpdateCommand(Object sender, DataGridCommandEventArgs e) {

@@ -226,6 +226,8 @@ namespace EvvaTia
 			// Must be set before the rebind, since the edit template only renders on DataBind.
 			this.DataGrid1.EditItemIndex = e.Item.ItemIndex;
 			this.BindDataGrid();
+			// BindDataGrid shows the add row again; it stays hidden while a row is edited
+			this.enableAddDataRow(false);
 
 			return;
 		}
