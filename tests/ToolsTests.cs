@@ -224,7 +224,7 @@ namespace Tests
             Destinations(() =>
             {
                 var url = ChooseCityAndPress("Button1");
-                Assert.Equal("cdxcfg51.aspx?func=config_destinos&provincia=T5 Provincia&ciudad=T5 Ciudad&submit=Locales", url);
+                Assert.Equal("cdxcfg51.aspx?func=config_destinos&provincia=T5+Provincia&ciudad=T5+Ciudad&submit=Locales", url);
                 var page = Site.Get(url);
                 Assert.Contains("Destinos locales: T5 Ciudad (T5 Provincia)", page.Body);
                 Assert.Contains("Procesados: 2<br/>Insertados: 2", page.Body);
@@ -250,7 +250,7 @@ namespace Tests
                 Destinations(() =>
                 {
                     var url = ChooseCityAndPress("Button2");
-                    Assert.Equal("cdxcfg52.aspx?func=config_destinos&provincia=T5 Provincia&ciudad=T5 Ciudad&submit=Nacionales", url);
+                    Assert.Equal("cdxcfg52.aspx?func=config_destinos&provincia=T5+Provincia&ciudad=T5+Ciudad&submit=Nacionales", url);
                     var page = Site.Get(url);
                     Assert.Contains("Destinos nacionales: T5 Ciudad (T5 Provincia)", page.Body);
                     Assert.Contains("<td>T5 Provincia</td><td>T5 Otra</td><td>07502</td><td>a</td><td>31</td><td>0</td><td>60</td><td>0</td><td>1</td><td>4</td><td>1</td><td>5</td>", page.Body);

@@ -95,8 +95,8 @@ namespace EvvaTia {
 
 			Response.Write(dest.ToString()+"<br/>");
 			string func  = "?func="+this.func.Value;
-			string prov  = "&provincia="+this.provincia.Text;
-			string ciud  = "&ciudad="+this.ciudad.Text;
+			string prov  = "&provincia="+HttpUtility.UrlEncode(this.provincia.Text);
+			string ciud  = "&ciudad="+HttpUtility.UrlEncode(this.ciudad.Text);
 			string button = "";
 			string uri = "";
 			
