@@ -101,13 +101,45 @@ namespace Tests
             {
                 Db.Exec("delete from cargos where cargo in ('2', '3')");
                 Db.Exec("insert into cargos (cargo, cin, dscr) values ('3', 9, 'T5 KEEP')");
-                var page = Wizard<EvvaTia.ConfigWizardPage>("ConfigWizardPage.aspx",
-                    "30", "60", "0,11", "", "abc", "0,14", "0,15", "0,16", "0,5", "1,1", "1,2", "1,3", "1,4", "1,5", "1,6");
+                var values = new[] { "30", "60", "0,11", "", "abc", "0,14", "0,15", "0,16", "0,5", "1,1", "1,2", "1,3", "1,4", "1,5", "1,6" };
+                string Info(object p) => ((Label)p.GetType().GetField("label_result_info", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(p)).Text;
+                var page = Wizard<EvvaTia.ConfigWizardPage>("ConfigWizardPage.aspx", values);
                 page.submit_Click(null, EventArgs.Empty);
                 Assert.Null(Cargo("2"));
                 Assert.Equal("T5 KEEP", Db.Scalar("select dscr from cargos where cargo = '3'"));
                 Assert.Equal("0.1400", Db.Scalar("select cin from cargos where cargo = '4'").ToString());
+                Assert.Contains("Datos no válidos</b>: 2 registros no procesados", Info(page));
+
+                // the tools page's wizard says the same of the rows it skips
+                var tools = Wizard<EvvaTia.ToolsWizardPage>("ToolsWizardPage.aspx", values);
+                Handler(tools, "DoAddDataRow");
+                Assert.Contains("Datos no válidos</b>: 2 registros no procesados", Info(tools));
             });
+        }
+
+        // After the access check in OnInit fails, neither wizard writes a cargos row and the city choice
+        // leads to no generator page
+        [Fact]
+        public void ARefusedCheckStopsTheWizardsAndTheCityChoice()
+        {
+            var values = new[] { "30", "60", "0,11", "0,12", "0,13", "0,14", "0,15", "0,16", "0,5", "1,1", "1,2", "1,3", "1,4", "1,5", "1,6" };
+            KeepingCargos(() =>
+            {
+                Db.Exec("delete from cargos where cargo = '1'");
+                BackEndTests.Init(Wizard<EvvaTia.ConfigWizardPage>("ConfigWizardPage.aspx", values)).submit_Click(null, EventArgs.Empty);
+                Handler(BackEndTests.Init(Wizard<EvvaTia.ToolsWizardPage>("ToolsWizardPage.aspx", values)), "DoAddDataRow");
+                Assert.Null(Cargo("1"));
+            });
+
+            var page = Web.Page<EvvaTia.CreateTablesPage>("CreateTablesPage.aspx");
+            foreach (var id in new[] { "HtmlTable1", "HtmlTable2" }) Web.Set(page, id, new HtmlTable());
+            Web.Set(page, "error_session_info", new Label());
+            Web.Set(page, "provincia", new DropDownList());
+            Web.Set(page, "ciudad", new DropDownList());
+            Web.Set<HtmlInputControl>(page, "func", new HtmlInputHidden { Value = "config_destinos" });
+            Web.Set(page, "Button1", new Button { Text = "Locales" });
+            Handler(BackEndTests.Init(page), "Button1_Click");
+            Assert.Null(System.Web.HttpContext.Current.Response.RedirectLocation);
         }
 
         [Fact]
@@ -192,7 +224,7 @@ namespace Tests
             Destinations(() =>
             {
                 var url = ChooseCityAndPress("Button1");
-                Assert.Equal("cdxcfg51.aspx?func=config_destinos&provincia=T5 Provincia&ciudad=T5 Ciudad&submit=Locales", url);
+                Assert.Equal("cdxcfg51.aspx?func=config_destinos&provincia=T5+Provincia&ciudad=T5+Ciudad&submit=Locales", url);
                 var page = Site.Get(url);
                 Assert.Contains("Destinos locales: T5 Ciudad (T5 Provincia)", page.Body);
                 Assert.Contains("Procesados: 2<br/>Insertados: 2", page.Body);
@@ -218,7 +250,7 @@ namespace Tests
                 Destinations(() =>
                 {
                     var url = ChooseCityAndPress("Button2");
-                    Assert.Equal("cdxcfg52.aspx?func=config_destinos&provincia=T5 Provincia&ciudad=T5 Ciudad&submit=Nacionales", url);
+                    Assert.Equal("cdxcfg52.aspx?func=config_destinos&provincia=T5+Provincia&ciudad=T5+Ciudad&submit=Nacionales", url);
                     var page = Site.Get(url);
                     Assert.Contains("Destinos nacionales: T5 Ciudad (T5 Provincia)", page.Body);
                     Assert.Contains("<td>T5 Provincia</td><td>T5 Otra</td><td>07502</td><td>a</td><td>31</td><td>0</td><td>60</td><td>0</td><td>1</td><td>4</td><td>1</td><td>5</td>", page.Body);

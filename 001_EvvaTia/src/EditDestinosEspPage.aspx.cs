@@ -53,6 +53,7 @@ public class EditDestinosEspPage : System.Web.UI.Page
         }
         catch (Exception ex)
         {
+            wmxSetBackEndMode(0);
             wmxShowInfoAuth();
             wsdb.wmxBackEndResponseSecurityInfo(false,ex.Message,null);
         }//end of catch
@@ -72,6 +73,7 @@ public class EditDestinosEspPage : System.Web.UI.Page
             = wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
         if (!si.b_allowed)
         {
+            ths.wmxSetBackEndMode(0);
             ths.wmxShowInfoAuth();
             return si;
         }//end of if not allowed
@@ -226,6 +228,7 @@ public class EditDestinosEspPage : System.Web.UI.Page
         this.HtmlTable2.Visible = false;
         this.DataGrid1.EditItemIndex = e.Item.ItemIndex;
         this.BindDataGrid();
+        this.enableAddDataRow(false);//BindDataGrid shows the add row again
     }//end of DataGrid1_EditCommand
 
     //******************************************

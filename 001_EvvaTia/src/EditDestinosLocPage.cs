@@ -35,6 +35,7 @@ namespace EvvaTia {
       try {
         this.wmxOnInitContext(this);      
       } catch( Exception ex ) { 
+        this.wmxSetBackEndMode( 0 );
         this.wmxShowInfoAuth();
 			  this.wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, null);
       }
@@ -46,6 +47,7 @@ namespace EvvaTia {
 			ReportSecurityInfo rsi = new ReportSecurityInfo(); 
 			rsi = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
       if( rsi.b_allowed == false ) { 
+        ths.wmxSetBackEndMode( 0 );
         ths.wmxShowInfoAuth();
         return rsi; 
       }      
@@ -151,6 +153,7 @@ namespace EvvaTia {
   		this.HtmlTable2.Visible = false;
   		DataGrid1.EditItemIndex=e.Item.ItemIndex;
   		BindDataGrid();
+  		this.enableAddDataRow(false); // BindDataGrid shows the add row again
 	  }
 
 	  protected void DataGrid1_UpdateCommand(Object sender, DataGridCommandEventArgs e) {

@@ -51,6 +51,7 @@ namespace EvvaTia
 			}
 			catch(Exception ee)
 			{
+				wmxSetBackEndMode( 0 );
 				wmxShowInfoAuth();
 				wsdb.wmxBackEndResponseSecurityInfo( false, ee.Message, null );
 			}
@@ -67,6 +68,7 @@ namespace EvvaTia
 			ReportSecurityInfo info = wsdb.wmxGetReportInfoAuth( rpt );
 			if(!info.b_allowed) 
 			{
+				ths.wmxSetBackEndMode( 0 );
 				ths.wmxShowInfoAuth();
 				return info;
 			}
@@ -169,6 +171,7 @@ namespace EvvaTia
 			HtmlTable2.Visible = false;
 			DataGrid1.EditItemIndex = e.Item.ItemIndex;
 			BindDataGrid();
+			enableAddDataRow( false ); // BindDataGrid shows the add row again
 		}
 
 		protected void DataGrid1_UpdateCommand(object sender, DataGridCommandEventArgs e)
