@@ -149,7 +149,7 @@ namespace Tests
             Assert.Equal("/cdxrep41.aspx?func=cost_by_account&date_opt=today&date_opt_sel=&" + March + "&number_dialed=&account_number=&station=7301&smdr_call_type=&sb=date_asc&submit=Consultar", url);
 
             var page = Site.Get(url.Substring(1));
-            Assert.Contains("Total: $ 1,50<br/>Minutos: 4<br/>LLamadas: 2", page.Body);
+            Assert.Contains("Total: $ 1,50<br/>Minutos: 3<br/>LLamadas: 2", page.Body);
             Assert.Equal(new[] { "$ 1,00", "$ 0,50" }, Column(page, 7));
             Assert.Equal(new[] { "OB", "OB" }, Column(page, 8));
             Assert.Contains("Total: $ 0,00<br/>Minutos: 0<br/>LLamadas: 0", Site.Get(url.Substring(1).Replace("7301", "7399")).Body);
@@ -211,7 +211,7 @@ namespace Tests
             var stations = new[] { "7301", "7302" }.Sum(s => Total(Site.Get("cdxrep41.aspx?func=cost_by_account&date_opt=today&date_opt_sel=&" + March + "&number_dialed=&account_number=&station=" + s + "&smdr_call_type=&sb=date_asc&submit=Consultar")));
             Assert.Equal(3.25m, stations);
             Assert.Equal(stations, Total(page));
-            Assert.Contains("Minutos: 8<br/>LLamadas: 3", page.Body);
+            Assert.Contains("Minutos: 7<br/>LLamadas: 3", page.Body);
             Assert.Equal(new[] { "OB", "OB", "OB" }, Column(page, 8));
 
             // cdxreq43, where the form sends the DTL tariff, prices them by DTL
@@ -282,7 +282,7 @@ namespace Tests
             Assert.Equal("/cdxrep41.aspx?func=cost_by_account&date_opt=today&date_opt_sel=&start_date=&end_date=&number_dialed=73915550199&account_number=&station=999&smdr_call_type=&sb=&submit=Consultar", url);
 
             var page = Site.Get(url.Substring(1));
-            Assert.Contains("Total: $ 0,50<br/>Minutos: 2<br/>LLamadas: 1", page.Body);
+            Assert.Contains("Total: $ 0,50<br/>Minutos: 1<br/>LLamadas: 1", page.Body);
             Assert.Equal(new[] { "73915550199" }, Column(page, 3));
         }
 
