@@ -1,32 +1,40 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Http;
-using System.Net.Http.Headers;
+using System.Reflection;
+using System.Web;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
 using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
 {
     // DataBaseServicePage: backup, restore and update through setup/scripts/backup/*.bat run by cmd.exe
-    // (stubs/cmd). The page only reports the licence refusal and keeps its form, so its buttons are
-    // pressed over HTTP as a browser presses them (multipart form, empty file input).
+    // (stubs/cmd). Over HTTP the page shows the licence refusal and no buttons, so the buttons' handlers
+    // are called behind it, with the site's settings (InterfaceTests.InSite) and the controls its view
+    // declares, the file input posted empty as a browser posts it.
     public class DataBaseServiceTests
     {
-        static readonly HttpClient client = new HttpClient();
         static readonly string Data = Path.Combine(Site.Top, "site", "data");
 
-        static string Press(string button, string field = null, string value = null)
+        static string Press(string button, string field = null, string value = null) =>
+            InterfaceTests.InSite(PressInSite, new[] { button, field, value });
+
+        static void PressInSite()
         {
-            var form = new MultipartFormDataContent();
-            foreach (Match m in Regex.Matches(Site.Get("DataBaseServicePage.aspx").Body, "<input type=\"hidden\" name=\"([^\"]*)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                if (m.Groups[1].Value != field) form.Add(new StringContent(m.Groups[2].Value), m.Groups[1].Value);
-            if (field != null) form.Add(new StringContent(value), field);
-            var file = new ByteArrayContent(new byte[0]);
-            file.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data") { Name = "\"inBackupFile\"", FileName = "\"\"" };
-            form.Add(file);
-            form.Add(new StringContent("x"), button);
-            return client.PostAsync(Site.Root + "DataBaseServicePage.aspx", form).Result.Content.ReadAsStringAsync().Result;
+            var a = (string[])AppDomain.CurrentDomain.GetData("in");
+            var p = Web.Page<EvvaTia.DataBaseServicePage>("DataBaseServicePage.aspx");
+            var result = Web.Set(p, "import_result", new Label());
+            Web.Set(p, "add_info1", new Label());
+            foreach (var id in new[] { "HtmlTable1", "HtmlTable3" }) Web.Set(p, id, new HtmlTable());
+            foreach (var id in new[] { "inUpdatePath", "inRestorePath" }) Web.Set(p, id, new HiddenField { Value = id == a[1] ? a[2] : "" });
+            Web.Set(Web.Set(p, "inBackupFile", new HtmlInputFile()), "posted_file", Activator.CreateInstance(typeof(HttpPostedFile),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { "", "application/octet-stream", new MemoryStream(), 0L, 0L }, null));
+            var dir = Environment.CurrentDirectory;
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(Site.Top, "stubs", "cmd") + ":" + Environment.GetEnvironmentVariable("PATH"));
+            typeof(EvvaTia.DataBaseServicePage).GetMethod(a[0].Replace("_button", "_Click")).Invoke(p, new object[] { null, EventArgs.Empty });
+            Environment.CurrentDirectory = dir;
+            AppDomain.CurrentDomain.SetData("out", Web.Output() + result.Text);
         }
 
         // The scripts run after the page answers: waits for what they do
@@ -44,6 +52,10 @@ namespace Tests
         public void ABackupDumpsTheDatabaseAndRestoreLoadsItBack()
         {
             string dump = null;
+            var refusal = Site.Get("DataBaseServicePage.aspx").Body;
+            Assert.Contains("Usuario no autorizado", refusal);
+            Assert.DoesNotContain("backup_button", refusal);
+
             Db.Exec("insert into setting (name, value) values ('T5 backup', 'antes')");
             try
             {

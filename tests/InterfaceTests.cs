@@ -21,12 +21,13 @@ namespace Tests
 
         // Runs a job in an AppDomain marked, as Mono's ApplicationHost marks the site's, as a hosted web application:
         // System.Web there reads site/web.config (and so site/rte.config, which start.sh writes) as the site does
-        static string InSite(CrossAppDomainDelegate job)
+        internal static string InSite(CrossAppDomainDelegate job, object input = null)
         {
             var domain = AppDomain.CreateDomain("site", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory });
             try
             {
                 domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
+                domain.SetData("in", input);
                 domain.DoCallBack(job);
                 return (string)domain.GetData("out");
             }

@@ -45,6 +45,7 @@ namespace EvvaTia
 				}
 			} catch (Exception ex) {
 				Response.Write("<font color='#cc0000'><b>tsh_info[45]:</b><br/>Base de datos con registros no válidos.<br/>" + ex.Message + "</font>");
+				ths.velrozaShowInfoAuth();
 			}
 			return ret;
 		}
