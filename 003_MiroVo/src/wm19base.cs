@@ -583,14 +583,7 @@ namespace MiroVo
 			string fileName = getFileNamePostedBack();
 			string sourcePath="";
 
-			if(fileName.Contains("data"))
-			{
-				sourcePath = Server.MapPath("data/velnovex/" + fileName).ToString();
-			}
-			else
-			{
-				sourcePath = Server.MapPath("data/velnovex/" + fileName).ToString();
-			}
+			sourcePath = Server.MapPath("data/velnovex/" + fileName).ToString();
 
 			if(sourcePath.EndsWith("\\") || sourcePath.EndsWith("/"))
 			{
