@@ -45,7 +45,7 @@ INSERT INTO smdr_reports (report_name, report_desc, report_security) VALUES
   ('ASP.EditGroupStationsPage',  'Estaciones del grupo',          80),
   ('ASP.EditUsersPage',          'Usuarios',                      80),
   ('ASP.EditUserGroupsPage',     'Grupos de usuarios',            80),
-  -- import / interfaces (003_MiroVo)
+  -- import / interfaces (MiroVo)
   ('ASP.InterfaceServicePage',   'Interfaces TCPIP / serie',      80),
   ('ASP.ImportDataPage',         'Importacion de datos',          80),
   ('ASP.ImportInfoPage',         'Info de importacion',           80),
