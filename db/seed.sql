@@ -49,7 +49,7 @@ INSERT INTO smdr_reports (report_name, report_desc, report_security) VALUES
   ('ASP.InterfaceServicePage',   'Interfaces TCPIP / serie',      80),
   ('ASP.ImportDataPage',         'Importacion de datos',          80),
   ('ASP.ImportInfoPage',         'Info de importacion',           80),
-  -- front end (002_RenneBexFrontEnd)
+  -- front end (RenneBexFrontEnd)
   ('ASP.QuickSearchPage',        'Consulta rapida (cdxrep21)',    20),
   ('ASP.CallDetailPage',         'Detalle de llamadas (cdxrep31)',20),
   ('ASP.CostByStationPage',      'Costo por estacion (cdxrep41)', 20),
