@@ -21,7 +21,7 @@ INSERT INTO smdr_groups (group_id, group_name, group_desc, everyone) VALUES
 
 -- one row per page that runs the access check: ASP.<ClassName of its @Page>
 INSERT INTO smdr_reports (report_name, report_desc, report_security) VALUES
-  -- back end (001_EvvaTia)
+  -- back end (EvvaTia)
   ('ASP.CreateTablesPage',       'Generar destinos loc/nac',      80),
   ('ASP.ConfigWizardPage',       'Asistente de cargos',           80),
   ('ASP.ToolsWizardPage',        'Herramientas',                  80),

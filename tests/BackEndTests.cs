@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The administration pages of 001_EvvaTia: each job behind the licence check through the page's own
+    // The administration pages of EvvaTia: each job behind the licence check through the page's own
     // handlers, with the controls its view gives; test rows are stations/keys 74xx and names T4...
     public class BackEndTests
     {
