@@ -35,7 +35,6 @@ namespace BelneMex
         [WebMethod(Description = "Gets (count) references")]
         public string[] wmxGetSecurityReferences(string prefixText, int count)
         {
-            int k = 0;
             IList<string> hardlockreferences = new List<string> { wmxGetSecurityReferenceData() };
             string[] hl_array;
             // A count of zero or below yields a null array rather than an empty one, so callers
@@ -54,7 +53,7 @@ namespace BelneMex
             {
                 return hl_array;
             }
-            for (k = 0; k < hl_array.Length; k++)
+            for (int k = 0; k < hl_array.Length; k++)
             {
                 hl_array[k] = hardlockreferences[k];
             }
@@ -78,9 +77,7 @@ namespace BelneMex
         }
         private string wmxGetSecurityReferenceData()
         {
-            string result = "";
-            result = "wsSecurityCoreWebServices";
-            return result;
+            return "wsSecurityCoreWebServices";
         }
     }
 }
