@@ -824,7 +824,7 @@ namespace WSClassLibrary
             string value = "";
 
             value = datafield;
-            char[] erroSpecialCharacters = { '*', '#', ':' };
+            char[] errorSpecialCharacters = { '*', '#', ':' };
 
             if (datafield == null)
             {
@@ -842,7 +842,7 @@ namespace WSClassLibrary
                 value = datafield.Substring(0, datafield.Length - 1);
             }
 
-            if (value.IndexOfAny(erroSpecialCharacters) != -1)
+            if (value.IndexOfAny(errorSpecialCharacters) != -1)
             {
                 value = "";  
             }
