@@ -1351,13 +1351,9 @@ namespace WSClassLibrary
 
         string wmFormatAverage(string avg)
         {
-            string fmtAvg = "";
+            double fltAvg = double.Parse(avg);
 
-            double fltAvg = 0;
-            fltAvg = double.Parse(avg);
-            fmtAvg = fltAvg.ToString("#0.");
-
-            return fmtAvg;
+            return fltAvg.ToString("#0.");
         }
 
         [WebMethod(Description = "Gets group summary information DataTable contents from database query and set result info on DataLabel components ", EnableSession = false)]
@@ -1743,15 +1739,11 @@ namespace WSClassLibrary
         [WebMethod(Description = "Get formatted representation of its argument", EnableSession = false)]
         public string wmxFormatDuration(string duration)
         {
-            string status = "";
-
             long duration7ticks = long.Parse(duration) * 10000000;
 
             DateTime timeSpan = new DateTime(duration7ticks);
 
-            status = (long.Parse(duration) / 60).ToString("00") + timeSpan.ToString(":ss");
-
-            return status;
+            return (long.Parse(duration) / 60).ToString("00") + timeSpan.ToString(":ss");
         }
 
 
@@ -3291,8 +3283,7 @@ namespace WSClassLibrary
         public DataTable wmxGetDestLocDataSource(WebServiceQueryString qs, Label label_header_info, Label label_result_info)
         {
 
-            Label hLabel = label_header_info;
-            hLabel.Text = "Destinos locales: " + qs.ciudad + " (" + qs.provincia + ")";
+            label_header_info.Text = "Destinos locales: " + qs.ciudad + " (" + qs.provincia + ")";
 
             DataTable thisDataTable = wmxGetDestLocDataTable(qs);
 
@@ -3444,8 +3435,7 @@ namespace WSClassLibrary
         public DataTable wmxGetDestNacDataSource(WebServiceQueryString qs, Label label_header_info, Label label_result_info)
         {
 
-            Label hLabel = label_header_info;
-            hLabel.Text = "Destinos nacionales: " + qs.ciudad + " (" + qs.provincia + ")";
+            label_header_info.Text = "Destinos nacionales: " + qs.ciudad + " (" + qs.provincia + ")";
 
             DataTable updatingDataTable = wmxGetDestNacDataTable(qs);
 
@@ -3596,18 +3586,11 @@ namespace WSClassLibrary
         public int wmxUpdateDataIntoDestNac(string s_carac, string s_cargo, string s_banda, string s_ppcel)
         {
 
-            int result_rows_affected = 0; 
-            
-
             wsDatabaseWebService wbs = new wsDatabaseWebService();
             string SqlQuery;
 
             SqlQuery = "update destinos_nac set cargo = '" + sqlValue(s_cargo) + "', banda = '" + sqlValue(s_banda) + "', ppcel = '" + sqlValue(s_ppcel) + "' where carac = '" + sqlValue(s_carac) + "'";
-            result_rows_affected = wbs.wmxExecuteNonQuery(SqlQuery);
-
-            
-
-            return result_rows_affected;
+            return wbs.wmxExecuteNonQuery(SqlQuery);
         }
 
 
@@ -4592,8 +4575,6 @@ namespace WSClassLibrary
         [WebMethod(Description = "Insert test station data record based on number_dialed", EnableSession=false)]
         public bool wmxInsertTestDataRecord(string station, string number_dialed)
         {
-            bool status = false;
-
             WebServiceDateTimeInfo netDateInfo = wmxGetNowDateTimeInfo();
 
             string[] dbfields = new string[7];
@@ -4606,9 +4587,7 @@ namespace WSClassLibrary
             dbfields[6] = number_dialed;
 
 
-            status = wmInsertImportFieldsIntoDB(dbfields);
-
-            return status;
+            return wmInsertImportFieldsIntoDB(dbfields);
         }
 
 
@@ -4633,12 +4612,9 @@ namespace WSClassLibrary
         [WebMethod(Description = "Get carac number from destinos_nac geo information", EnableSession=false)]
         public string wmxGetCaracFromDestNac(string s_provincia, string s_ciudad)
         {
-            string cc = "0";
-
             string SqlQuery = "select carac from destinos_nac where provincia = '" + sqlValue(s_provincia) + "' and ciudad = '" + sqlValue(s_ciudad) + "'";
-            cc = wmxExecuteScalar(SqlQuery);
 
-            return cc;
+            return wmxExecuteScalar(SqlQuery);
         }
 
 
@@ -4656,13 +4632,10 @@ namespace WSClassLibrary
         [WebMethod(Description = "Get carac number from destinos_int geo information", EnableSession=false)]
         public string wmxGetCaracFromDestInt(string s_pais)
         {
-            string cc = "00";
-
             string SqlQuery;
             SqlQuery = "select min(carac) from destinos_int where dscr = '" + sqlValue(s_pais) + "'";
-            cc = wmxExecuteScalar(SqlQuery);
 
-            return cc;
+            return wmxExecuteScalar(SqlQuery);
         }
 
 
@@ -4681,13 +4654,10 @@ namespace WSClassLibrary
         [WebMethod(Description = "Get carac number from destinos_loc geo information", EnableSession=false)]
         public string wmxGetCaracFromDestLoc(string s_ciudad)
         {
-            string cc = "4";
-
             string SqlQuery;
             SqlQuery = "select min(carac) from destinos_loc where dscr = '" + sqlValue(s_ciudad) + "'";
-            cc = wmxExecuteScalar(SqlQuery);
 
-            return cc;
+            return wmxExecuteScalar(SqlQuery);
         }
 
 
@@ -4806,16 +4776,13 @@ namespace WSClassLibrary
         [WebMethod(Description = "PrintingServices: gets printing script", EnableSession=false)]
         public string wmxGetPrintingScript(string redirectStr)
         {
-            string returnedPrintingScript  = "";
             System.Text.StringBuilder myScript = new System.Text.StringBuilder();
             myScript.Append("<script language='javascript'>");
             myScript.Append("window.open('" + HttpUtility.JavaScriptStringEncode(redirectStr) + "', 'PrintingPopUp',");
             myScript.Append("'top=0, left=0, width=680, height=520, menubar=no,toolbar=no,status=1,resizable=yes,scrollbars=yes,location=no');");
             myScript.Append("</script>");
-             
-            returnedPrintingScript = myScript.ToString();
 
-            return returnedPrintingScript;
+            return myScript.ToString();
         }
 
 
