@@ -91,7 +91,7 @@ namespace MiroVo
 
 			if(filMyFile.PostedFile != null)
 			{
-				fileName = filMyFile.PostedFile.FileName.ToString();
+				fileName = filMyFile.PostedFile.FileName;
 				fileName = fileName.Substring(fileName.LastIndexOfAny(new char[] {'\\', '/'})+1);
 			}
 			return fileName;
@@ -131,7 +131,7 @@ namespace MiroVo
 			string fileName = getFileNamePostedBack();
 			string sourcePath="";
 
-			sourcePath = Server.MapPath("data/velnovex/" + fileName).ToString();
+			sourcePath = Server.MapPath("data/velnovex/" + fileName);
 
 			if(sourcePath.EndsWith("\\") || sourcePath.EndsWith("/"))
 			{

@@ -560,7 +560,7 @@ namespace MiroVo
 
 			if(filMyFile.PostedFile != null)
 			{
-				fileName = filMyFile.PostedFile.FileName.ToString();
+				fileName = filMyFile.PostedFile.FileName;
 				fileName = fileName.Substring(fileName.LastIndexOfAny(new char[] {'\\', '/'})+1);
 			}
 			return fileName;
@@ -583,7 +583,7 @@ namespace MiroVo
 			string fileName = getFileNamePostedBack();
 			string sourcePath="";
 
-			sourcePath = Server.MapPath("data/velnovex/" + fileName).ToString();
+			sourcePath = Server.MapPath("data/velnovex/" + fileName);
 
 			if(sourcePath.EndsWith("\\") || sourcePath.EndsWith("/"))
 			{
@@ -616,7 +616,7 @@ namespace MiroVo
 				return;
 			}
 
-			project_year = bytime.Text.ToString();
+			project_year = bytime.Text;
 			
 			import_msg = wmReadImportDataFromFileToList(sourcePath);
 
