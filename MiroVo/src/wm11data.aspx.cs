@@ -129,9 +129,7 @@ namespace MiroVo
 		public string get_source_path()
 		{
 			string fileName = getFileNamePostedBack();
-			string sourcePath="";
-
-			sourcePath = Server.MapPath("data/velnovex/" + fileName);
+			string sourcePath = Server.MapPath("data/velnovex/" + fileName);
 
 			if(sourcePath.EndsWith("\\") || sourcePath.EndsWith("/"))
 			{
@@ -145,13 +143,9 @@ namespace MiroVo
 		/* </summary>*/
 		public string read_data_from_file()
 		{
-			string import_msg = "";
-			
 			string sourcePath = get_source_path();
 
-			import_msg = wmReadImportDataFromFile(sourcePath);
-			
-			return import_msg;
+			return wmReadImportDataFromFile(sourcePath);
 		}
 
 		public string wmReadImportDataFromFile(string sourcePath)

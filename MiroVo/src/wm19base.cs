@@ -581,9 +581,7 @@ namespace MiroVo
 		public string	get_source_path()
 		{
 			string fileName = getFileNamePostedBack();
-			string sourcePath="";
-
-			sourcePath = Server.MapPath("data/velnovex/" + fileName);
+			string sourcePath = Server.MapPath("data/velnovex/" + fileName);
 
 			if(sourcePath.EndsWith("\\") || sourcePath.EndsWith("/"))
 			{
