@@ -1880,7 +1880,7 @@ namespace WSClassLibrary
 		double uni = 0.0;
 		
 		//redondeo hacia arriba duration sec / fraction
-		uni = (double)(Math.Ceiling((Convert.ToDouble(_duration_seconds)) / (Convert.ToDouble(fsn))));
+		uni = Math.Ceiling((Convert.ToDouble(_duration_seconds)) / (Convert.ToDouble(fsn)));
 	
 		//csn (costo de peajes) / tsn (tiempo de peajes) * fsn (tiempo de fraccion))
 		cst = (Convert.ToDouble(fsn) / Convert.ToDouble(tsn)) * csn;
