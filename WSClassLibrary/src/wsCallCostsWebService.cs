@@ -1464,12 +1464,12 @@ namespace WSClassLibrary
 		[WebMethod(Description = "Find destination carac ", EnableSession = false)]
 		public bool wmxFindDestCarac(string substr)
 		{
-			bool ehe = false;
+			bool found = false;
 			if(dest_dt.Rows.Find(substr) != null)
 			{
-				ehe=true;
+				found=true;
 			}
-			return ehe;
+			return found;
 		}
 	
 		// originally getCallCost($rowX7, $rowX8, $rowX9, NULL)
