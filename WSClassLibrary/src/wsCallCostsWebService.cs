@@ -829,7 +829,6 @@ namespace WSClassLibrary
 			}
 			
 			//get checkin in wsgcio got from view (display) and 
-			wsgcio = new WebServiceGroupCheckInOut();
 			wsgcio = wmGetGroupCostCheckInOutDateTime(cost_begin_datetime,cost_end_datetime);
 			
 			string[] group_stations = smdr_station_list.Split(',');
@@ -2431,7 +2430,6 @@ namespace WSClassLibrary
 			}
 			
 			//get checkin in wsgcio got from view (display) and 
-			wsgcio = new WebServiceGroupCheckInOut();
 			wsgcio = wmGetGroupCostCheckInOutDateTime(cost_begin_datetime,cost_end_datetime);
 			
 			string[] group_stations = smdr_station_list.Split(',');

@@ -221,8 +221,7 @@ namespace WSClassLibrary
 			string ResultHTML = "";
 
 			wsStationsWebService ws = new wsStationsWebService();
-			DataSet myDataSet = new DataSet();
-			myDataSet = ws.wmGetStations();
+			DataSet myDataSet = ws.wmGetStations();
 			myDataSet.Tables[0].Rows.InsertAt(myDataSet.Tables[0].NewRow(), 0);
 
 			foreach (DataRow dataRow in myDataSet.Tables[0].Rows)
