@@ -46,7 +46,7 @@ namespace WSClassLibrary
             return new WebServiceClassInfo
             {
                 WebClassLibraryName = "WSClassLibrary", // Namespace
-                WebClassServiceName = "wsCorebaseWebService", // Claseer
+                WebClassServiceName = "wsCorebaseWebService", // Class
                 WebClassServiceVersion = "2.1", // Code version
                 WebClassServiceBuild = "20100317" // Development date (YYYYMMDD)
             };
