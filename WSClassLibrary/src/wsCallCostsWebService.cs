@@ -829,7 +829,6 @@ namespace WSClassLibrary
 			}
 			
 			//get checkin in wsgcio got from view (display) and 
-			wsgcio = new WebServiceGroupCheckInOut();
 			wsgcio = wmGetGroupCostCheckInOutDateTime(cost_begin_datetime,cost_end_datetime);
 			
 			string[] group_stations = smdr_station_list.Split(',');
@@ -1464,12 +1463,12 @@ namespace WSClassLibrary
 		[WebMethod(Description = "Find destination carac ", EnableSession = false)]
 		public bool wmxFindDestCarac(string substr)
 		{
-			bool ehe = false;
+			bool found = false;
 			if(dest_dt.Rows.Find(substr) != null)
 			{
-				ehe=true;
+				found=true;
 			}
-			return ehe;
+			return found;
 		}
 	
 		// originally getCallCost($rowX7, $rowX8, $rowX9, NULL)
@@ -1880,7 +1879,7 @@ namespace WSClassLibrary
 		double uni = 0.0;
 		
 		//redondeo hacia arriba duration sec / fraction
-		uni = (double)(Math.Ceiling((Convert.ToDouble(_duration_seconds)) / (Convert.ToDouble(fsn))));
+		uni = Math.Ceiling((Convert.ToDouble(_duration_seconds)) / (Convert.ToDouble(fsn)));
 	
 		//csn (costo de peajes) / tsn (tiempo de peajes) * fsn (tiempo de fraccion))
 		cst = (Convert.ToDouble(fsn) / Convert.ToDouble(tsn)) * csn;
@@ -2431,7 +2430,6 @@ namespace WSClassLibrary
 			}
 			
 			//get checkin in wsgcio got from view (display) and 
-			wsgcio = new WebServiceGroupCheckInOut();
 			wsgcio = wmGetGroupCostCheckInOutDateTime(cost_begin_datetime,cost_end_datetime);
 			
 			string[] group_stations = smdr_station_list.Split(',');
