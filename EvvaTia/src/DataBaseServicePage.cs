@@ -29,15 +29,15 @@ namespace EvvaTia
 
 		protected override void OnInit(EventArgs e) {
 			base.OnInit(e);
-			this.velrozaOnInitContext(this);
+			this.wmxOnInitContext(this);
 		}
 
-		public ReportSecurityInfo velrozaOnInitContext(DataBaseServicePage ths) {
+		public ReportSecurityInfo wmxOnInitContext(DataBaseServicePage ths) {
 			ReportSecurityInfo ret = default(ReportSecurityInfo);
 			try {
 				ret = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 				if (!ret.b_allowed) {
-					ths.velrozaShowInfoAuth();
+					ths.wmxShowInfoAuth();
 					return ret;
 				}
 				if (!ths.Page.IsPostBack) {
@@ -45,12 +45,12 @@ namespace EvvaTia
 				}
 			} catch (Exception ex) {
 				Response.Write("<font color='#cc0000'><b>tsh_info[45]:</b><br/>Base de datos con registros no válidos.<br/>" + ex.Message + "</font>");
-				ths.velrozaShowInfoAuth();
+				ths.wmxShowInfoAuth();
 			}
 			return ret;
 		}
 
-		public void velrozaShowInfoAuth() {
+		public void wmxShowInfoAuth() {
 			String info =  "<font color='#cc0000'><i><b>Usuario no autorizado o sin nivel de permiso" +
 				"<br/>suficiente para realizar otras operaciones" +
 				"<br/></b></i></font>";
@@ -68,7 +68,7 @@ namespace EvvaTia
 			import_result.Text = info;
 		}
 		
-		public RunTimeEnvironment velrozaGetRunTimeEnvironment() {
+		public RunTimeEnvironment wmxGetRunTimeEnvironment() {
 			RunTimeEnvironment ret = new RunTimeEnvironment();
 			ret.javaw=System.Configuration.ConfigurationSettings.AppSettings["rte.javaw"];
 			ret.upjar=System.Configuration.ConfigurationSettings.AppSettings["rte.upjar"];
@@ -117,7 +117,7 @@ namespace EvvaTia
 		}
 		
 		public string get_scriptpath(string subfolder) {
-			rte = this.velrozaGetRunTimeEnvironment();
+			rte = this.wmxGetRunTimeEnvironment();
 			string retFullPath = rte.uppwd.Replace("\\\\", "\\");
 			string fileName = "";
 			int slash = 0;
@@ -188,7 +188,7 @@ namespace EvvaTia
 		
 		public void processBackup(string backupFullPath) {
 			bool done=false;
-			rte = this.velrozaGetRunTimeEnvironment();
+			rte = this.wmxGetRunTimeEnvironment();
 			string setupPath = rte.uppwd;
 			try {
 				if (!IsSafeShellArgument(backupFullPath)) {
@@ -280,7 +280,7 @@ namespace EvvaTia
 		
 		public void processUpdate(string updateFullPath) {
 			bool done=false;
-			rte = this.velrozaGetRunTimeEnvironment();
+			rte = this.wmxGetRunTimeEnvironment();
 			string setupPath = rte.uppwd;
 			try {
 				if (!IsSafeShellArgument(updateFullPath)) {
@@ -344,7 +344,7 @@ namespace EvvaTia
 
 		public void processRestore(string restoreFullPath) {
 			bool done=false;
-			rte = this.velrozaGetRunTimeEnvironment();
+			rte = this.wmxGetRunTimeEnvironment();
 			string setupPath = rte.uppwd;
 			try {
 				if (!IsSafeShellArgument(restoreFullPath)) {

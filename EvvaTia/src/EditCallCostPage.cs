@@ -35,25 +35,25 @@ namespace EvvaTia
 		protected override void OnInit(EventArgs e) {
 			base.OnInit(e);
 			
-			this.velrozaSetBackEndMode(this.wsdb.wmxGetSecurityEnvironment().BackEndMode);
+			this.wmxSetBackEndMode(this.wsdb.wmxGetSecurityEnvironment().BackEndMode);
 			try {
-				this.velrozaOnInitContext(this);
+				this.wmxOnInitContext(this);
 			} catch (Exception ex) {
-				this.velrozaSetBackEndMode(0);
-				this.velrozaShowInfoAuth();
+				this.wmxSetBackEndMode(0);
+				this.wmxShowInfoAuth();
 				this.wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, null);
 			}
 		}
 		
-		public void velrozaSetBackEndMode(int mode) {
+		public void wmxSetBackEndMode(int mode) {
 			this.backEndMode = mode;
 		}
 
-		public ReportSecurityInfo velrozaOnInitContext(EditCallCostPage ths) {
+		public ReportSecurityInfo wmxOnInitContext(EditCallCostPage ths) {
 			ReportSecurityInfo ret = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 			if (!ret.b_allowed) {
-				ths.velrozaSetBackEndMode(0);
-				ths.velrozaShowInfoAuth();
+				ths.wmxSetBackEndMode(0);
+				ths.wmxShowInfoAuth();
 				return ret;
 			}
 			if (!ths.Page.IsPostBack) {
@@ -63,7 +63,7 @@ namespace EvvaTia
 			return ret;
 		}
 		
-		public void velrozaShowInfoAuth() {
+		public void wmxShowInfoAuth() {
 			this.HtmlTable1.Visible = false;
 			this.reval5.Text = "<font color=red><i><b>Usuario no autorizado o sin nivel de permiso" +
 				"<br/>suficiente para realizar esta operación" +
@@ -78,7 +78,7 @@ namespace EvvaTia
 
 		protected void DoAddDataRow(Object sender, EventArgs e)	{
 			if (this.backEndMode == 0) {
-				this.velrozaShowInfoAuth();
+				this.wmxShowInfoAuth();
 				return;
 			}
 
@@ -129,7 +129,7 @@ namespace EvvaTia
 
 		protected void DataGrid1_ItemCommand(Object sender, DataGridCommandEventArgs e) {
 			if (this.backEndMode == 0) {
-				this.velrozaShowInfoAuth();
+				this.wmxShowInfoAuth();
 				return;
 			}
 
@@ -145,7 +145,7 @@ namespace EvvaTia
 		
 		protected void DataGrid1_EditCommand(Object sender, DataGridCommandEventArgs e) {
 			if (this.backEndMode == 0) {
-				this.velrozaShowInfoAuth();
+				this.wmxShowInfoAuth();
 				return;
 			}
 
@@ -157,7 +157,7 @@ namespace EvvaTia
 		
 		protected void DataGrid1_UpdateCommand(Object sender, DataGridCommandEventArgs e) {
 			if (this.backEndMode == 0) {
-				this.velrozaShowInfoAuth();
+				this.wmxShowInfoAuth();
 				return;
 			}
 

@@ -31,25 +31,25 @@ namespace EvvaTia {
 		protected override void OnInit(EventArgs e) {
 			base.OnInit(e);
 
-			this.velrozaSetBackEndMode(this.wsdb.wmxGetSecurityEnvironment().BackEndMode);
+			this.wmxSetBackEndMode(this.wsdb.wmxGetSecurityEnvironment().BackEndMode);
 			try {
-				this.velrozaOnInitContext(this);
+				this.wmxOnInitContext(this);
 			} catch (Exception ex) {
-				this.velrozaSetBackEndMode(0);
-				this.velrozaShowInfoAuth();
+				this.wmxSetBackEndMode(0);
+				this.wmxShowInfoAuth();
 				this.wsdb.wmxBackEndResponseSecurityInfo(false, ex.Message, null);
 			}
 		}
 
-		public void velrozaSetBackEndMode(int mode) {
+		public void wmxSetBackEndMode(int mode) {
 			this.backEndMode = mode;
 		}
 
-		public ReportSecurityInfo velrozaOnInitContext(EditReportSecurityPage ths) {
+		public ReportSecurityInfo wmxOnInitContext(EditReportSecurityPage ths) {
 			ReportSecurityInfo ret = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 			if (!ret.b_allowed) {
-				ths.velrozaSetBackEndMode(0);
-				ths.velrozaShowInfoAuth();
+				ths.wmxSetBackEndMode(0);
+				ths.wmxShowInfoAuth();
 				return ret;
 			}
 			if (!ths.Page.IsPostBack) {
@@ -59,7 +59,7 @@ namespace EvvaTia {
 			return ret;
 		}
 		
-		public void velrozaShowInfoAuth() {
+		public void wmxShowInfoAuth() {
 			this.HtmlTable1.Visible = false;
 			this.reval5.Text = "<font color=red><i><b>Usuario no autorizado o sin nivel de permiso" +
 				"<br/>suficiente para realizar esta operación" +
@@ -67,7 +67,7 @@ namespace EvvaTia {
 			this.HtmlTable2.Visible = true;
 		}
 		
-		public void velrozaShowSecurityInfo() {
+		public void wmxShowSecurityInfo() {
 			this.HtmlTable1.Visible = false;
 			this.reval5.Text = "<font color=red><i><b>Excede el número de grupos de usuarios permitido por la licencia" +
 				"<br/>Operación deshabilitada" +
@@ -94,12 +94,12 @@ namespace EvvaTia {
 
 		protected void DoAddDataRow(Object sender, EventArgs e) {
 			if (this.backEndMode == 0) {
-				this.velrozaShowInfoAuth();
+				this.wmxShowInfoAuth();
 				return;
 			}
 			
 			if (this.wsdb.wmxCheckSystemSecurityInfo(4)) {
-				this.velrozaShowSecurityInfo();
+				this.wmxShowSecurityInfo();
 				return;
 			}
 
@@ -128,7 +128,7 @@ namespace EvvaTia {
 
 		protected void DataGrid1_ItemCommand(Object sender, DataGridCommandEventArgs e) {
 			if (this.backEndMode == 0) {
-				this.velrozaShowInfoAuth();
+				this.wmxShowInfoAuth();
 				return;
 			}
 			
@@ -144,7 +144,7 @@ namespace EvvaTia {
 		protected void DataGrid1_EditCommand(Object sender, DataGridCommandEventArgs e) {
 			try {
 				if (this.backEndMode == 0) {
-					this.velrozaShowInfoAuth();
+					this.wmxShowInfoAuth();
 					return;
 				}
 				
@@ -164,7 +164,7 @@ namespace EvvaTia {
 		
 		protected void DataGrid1_UpdateCommand(Object sender, DataGridCommandEventArgs e) {	
 			if (this.backEndMode == 0) {
-				this.velrozaShowInfoAuth();
+				this.wmxShowInfoAuth();
 				return;
 			}
 			
