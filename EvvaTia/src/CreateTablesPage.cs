@@ -45,8 +45,7 @@ namespace EvvaTia {
       this.backEndMode = mode;
     }
 		public ReportSecurityInfo wmxOnInitContext(CreateTablesPage ths) {
-			ReportSecurityInfo rsi = new ReportSecurityInfo(); 
-			rsi = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
+			ReportSecurityInfo rsi = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
       if( rsi.b_allowed == false ) { 
         ths.wmxSetBackEndMode( 0 );
         ths.wmxShowInfoAuth();

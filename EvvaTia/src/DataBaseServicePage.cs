@@ -81,7 +81,6 @@ namespace EvvaTia
 		}
 
 		public string getBackupFileName() {
-			string ret = "";
 			DateTime dateTime = DateTime.Now;
 			string num4digit = dateTime.Year.ToString().PadLeft(4, '0');
 			string num2digitMonth = dateTime.Month.ToString().PadLeft(2, '0');
@@ -90,8 +89,7 @@ namespace EvvaTia
 			string num2digitMinute = dateTime.Minute.ToString().PadLeft(2, '0');
 			string num2digitSecond = dateTime.Second.ToString().PadLeft(2, '0');
 			string ts = num4digit + num2digitMonth + num2digitDay + num2digitHour + num2digitMinute + num2digitSecond;
-			ret = "mysql_backup_" + ts + ".sql";
-			return ret;
+			return "mysql_backup_" + ts + ".sql";
 		}
 
 		private void updateLabelBackupFullPath(string info) {
@@ -160,8 +158,7 @@ namespace EvvaTia
 				postedFile = defaultFile;
 			}
 
-			int slashPosition = 0;
-			slashPosition = postedFile.LastIndexOf('\\');
+			int slashPosition = postedFile.LastIndexOf('\\');
 			postedFile = postedFile.Substring(0, slashPosition);
 			if (!postedFile.Equals("")) {
 				postedFile = postedFile + "\\" + this.getBackupFileName();

@@ -44,8 +44,7 @@ namespace EvvaTia {
       this.backEndMode = mode;
     }
 		public ReportSecurityInfo wmxOnInitContext(EditDestinosLocPage ths) {
-			ReportSecurityInfo rsi = new ReportSecurityInfo(); 
-			rsi = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
+			ReportSecurityInfo rsi = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
       if( rsi.b_allowed == false ) { 
         ths.wmxSetBackEndMode( 0 );
         ths.wmxShowInfoAuth();

@@ -83,13 +83,11 @@ namespace EvvaTia {
 		}
 		
 		public DataTable velrozaGetReportSecurityLevels() {
-			DataTable dataTable = wsdb.wmxGetDropDownDataTable("gu_seguridad");
-			return dataTable;
+			return wsdb.wmxGetDropDownDataTable("gu_seguridad");
 		}
 
 		public string velrozaGetReportSecurityLevel(string report_security) {
-			string ret = wsdb.wmxGetReportSecurityLevelString(report_security);
-			return ret;
+			return wsdb.wmxGetReportSecurityLevelString(report_security);
 		}
 
 		protected void DoAddDataRow(Object sender, EventArgs e) {

@@ -84,9 +84,7 @@ namespace EvvaTia
 		// Return user not allowed or no delete/change records permissions html info
 		public string wmxGetInfoAuth()
 		{
-			string html_info = "";
-			html_info = "<font color=red><i><b>Usuario no autorizado o sin nivel de permiso<br/>suficiente para realizar esta operación<br/></b></i></font>";
-			return html_info;
+			return "<font color=red><i><b>Usuario no autorizado o sin nivel de permiso<br/>suficiente para realizar esta operación<br/></b></i></font>";
 		}
 		// Bind data to datagrid.
 		protected void BindDataGrid() 
