@@ -104,7 +104,7 @@ namespace EvvaTia
 				slash = inBackupFile.PostedFile.FileName.LastIndexOf('\\');
 				if (slash > 0) {
 					fileName = inBackupFile.PostedFile.FileName.Substring(slash);
-					fileName = Server.MapPath("data/backup/" + fileName).ToString();
+					fileName = Server.MapPath("data/backup/" + fileName);
 				}
 			}
 			return fileName;
@@ -266,7 +266,7 @@ namespace EvvaTia
 				}
 				else if (slash >= 0) {
 					ret = ret.Substring(slash);
-					ret = Server.MapPath("data/update/" + ret).ToString();
+					ret = Server.MapPath("data/update/" + ret);
 				}
 				else {
 					ret = this.get_scriptpath("update");
@@ -313,7 +313,7 @@ namespace EvvaTia
 				}
 				else if (slash >= 0) {
 					ret = ret.Substring(slash);
-					ret = Server.MapPath("data/backup/" + ret).ToString();
+					ret = Server.MapPath("data/backup/" + ret);
 				}
 				else {
 					ret = this.get_scriptpath("restore");
