@@ -185,7 +185,7 @@ namespace EvvaTia
 				{this.wmxShowInfoAuth();return;}
 			//-----
 			Literal l1, l2;
-			String date, description, cmd_name;
+			String date, month, cmd_name;
 
 			//*IMP: compare commandName not CommandSource.ID
 			switch (cmd_name = e.CommandName)
@@ -197,9 +197,9 @@ namespace EvvaTia
 					l1 = (Literal)(e.Item.FindControl("lc2"));
 					l2 = (Literal)(e.Item.FindControl("lc3"));
 					date = l1.Text.Trim();
-					description = l2.Text.Trim();
+					month = l2.Text.Trim();
 					if (IsDeleteDataRowValid(date))
-						this.wsdb.wmxDeleteDataRowFR(date,description);
+						this.wsdb.wmxDeleteDataRowFR(date,month);
 					// Rebinds even when the delete is refused, so the message shows over a current
 					// list.
 					this.BindDataGrid();
