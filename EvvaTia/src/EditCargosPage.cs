@@ -131,7 +131,7 @@ namespace EvvaTia
 		///////////////
 		protected void DoAddDataRow(object sender, System.EventArgs e)
 		{
-			//disable remote access in editing mode if backeEndMode=0x00 must be allowed for future defaultport
+			//disable remote access in editing mode if backEndMode=0x00 must be allowed for future defaultport
 			if (this.backEndMode==0)
 				{this.wmxShowInfoAuth();return;}
 			//-----
@@ -212,7 +212,7 @@ namespace EvvaTia
 		/////////////////////////////// ***
 		protected void DataGrid1_ItemCommand(object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			//disable remote access in editing mode if backeEndMode=0x00 must be allowed for future defaultport
+			//disable remote access in editing mode if backEndMode=0x00 must be allowed for future defaultport
 			if (this.backEndMode==0)
 				{this.wmxShowInfoAuth();return;}
 			//-----
@@ -248,7 +248,7 @@ namespace EvvaTia
 		/////////////////////////////// ***
 		protected void DataGrid1_EditCommand(object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e)//4CT
 		{
-			//disable remote access in editing mode if backeEndMode=0x00 must be allowed for future defaultport
+			//disable remote access in editing mode if backEndMode=0x00 must be allowed for future defaultport
 			if (this.backEndMode==0)
 				{this.wmxShowInfoAuth();return;}
 			//-----
@@ -266,7 +266,7 @@ namespace EvvaTia
 		/////////////////////////////// ***
 		protected void DataGrid1_UpdateCommand(object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e)//for CT
 		{
-			//disable remote access in editing mode if backeEndMode=0x00 must be allowed for future defaultport
+			//disable remote access in editing mode if backEndMode=0x00 must be allowed for future defaultport
 			if (this.backEndMode==0)
 				{this.wmxShowInfoAuth();return;}
 			//-----

@@ -117,7 +117,7 @@ namespace EvvaTia
 		///////////////
 		protected void DoAddDataRow(object sender, System.EventArgs e)
 		{
-			//disable remote access in editing mode if backeEndMode=0x00 must be allowed for future defaultport
+			//disable remote access in editing mode if backEndMode=0x00 must be allowed for future defaultport
 	
 
 			if (this.backEndMode==0)
@@ -182,7 +182,7 @@ namespace EvvaTia
 		/////////////////////////////// ***
 		protected void DataGrid1_ItemCommand(object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			//disable remote access in editing mode if backeEndMode=0x00 must be allowed for future defaultport
+			//disable remote access in editing mode if backEndMode=0x00 must be allowed for future defaultport
 			if (this.backEndMode==0)
 				{this.wmxShowInfoAuth();return;}
 			//-----
@@ -217,7 +217,7 @@ namespace EvvaTia
 		/////////////////////////////// ***
 		protected void DataGrid1_EditCommand(object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			//disable remote access in editing mode if backeEndMode=0x00 must be allowed for future defaultport
+			//disable remote access in editing mode if backEndMode=0x00 must be allowed for future defaultport
 			if (this.backEndMode==0)
 				{this.wmxShowInfoAuth();return;}
 			//-----
@@ -234,7 +234,7 @@ namespace EvvaTia
 		/////////////////////////////// ***
 		protected void DataGrid1_UpdateCommand(object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			//disable remote access in editing mode if backeEndMode=0x00 must be allowed for future defaultport
+			//disable remote access in editing mode if backEndMode=0x00 must be allowed for future defaultport
 			if (this.backEndMode==0)
 				{this.wmxShowInfoAuth();return;}
 			//-----
