@@ -29,15 +29,15 @@ namespace EvvaTia
 
 		protected override void OnInit(EventArgs e) {
 			base.OnInit(e);
-			this.velrozaOnInitContext(this);
+			this.wmxOnInitContext(this);
 		}
 
-		public ReportSecurityInfo velrozaOnInitContext(DataBaseServicePage ths) {
+		public ReportSecurityInfo wmxOnInitContext(DataBaseServicePage ths) {
 			ReportSecurityInfo ret = default(ReportSecurityInfo);
 			try {
 				ret = this.wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 				if (!ret.b_allowed) {
-					ths.velrozaShowInfoAuth();
+					ths.wmxShowInfoAuth();
 					return ret;
 				}
 				if (!ths.Page.IsPostBack) {
@@ -45,12 +45,12 @@ namespace EvvaTia
 				}
 			} catch (Exception ex) {
 				Response.Write("<font color='#cc0000'><b>tsh_info[45]:</b><br/>Base de datos con registros no válidos.<br/>" + ex.Message + "</font>");
-				ths.velrozaShowInfoAuth();
+				ths.wmxShowInfoAuth();
 			}
 			return ret;
 		}
 
-		public void velrozaShowInfoAuth() {
+		public void wmxShowInfoAuth() {
 			String info =  "<font color='#cc0000'><i><b>Usuario no autorizado o sin nivel de permiso" +
 				"<br/>suficiente para realizar otras operaciones" +
 				"<br/></b></i></font>";
@@ -68,7 +68,7 @@ namespace EvvaTia
 			import_result.Text = info;
 		}
 		
-		public RunTimeEnvironment velrozaGetRunTimeEnvironment() {
+		public RunTimeEnvironment wmxGetRunTimeEnvironment() {
 			RunTimeEnvironment ret = new RunTimeEnvironment();
 			ret.javaw=System.Configuration.ConfigurationSettings.AppSettings["rte.javaw"];
 			ret.upjar=System.Configuration.ConfigurationSettings.AppSettings["rte.upjar"];
@@ -81,7 +81,6 @@ namespace EvvaTia
 		}
 
 		public string getBackupFileName() {
-			string ret = "";
 			DateTime dateTime = DateTime.Now;
 			string num4digit = dateTime.Year.ToString().PadLeft(4, '0');
 			string num2digitMonth = dateTime.Month.ToString().PadLeft(2, '0');
@@ -90,8 +89,7 @@ namespace EvvaTia
 			string num2digitMinute = dateTime.Minute.ToString().PadLeft(2, '0');
 			string num2digitSecond = dateTime.Second.ToString().PadLeft(2, '0');
 			string ts = num4digit + num2digitMonth + num2digitDay + num2digitHour + num2digitMinute + num2digitSecond;
-			ret = "mysql_backup_" + ts + ".sql";
-			return ret;
+			return "mysql_backup_" + ts + ".sql";
 		}
 
 		private void updateLabelBackupFullPath(string info) {
@@ -106,7 +104,7 @@ namespace EvvaTia
 				slash = inBackupFile.PostedFile.FileName.LastIndexOf('\\');
 				if (slash > 0) {
 					fileName = inBackupFile.PostedFile.FileName.Substring(slash);
-					fileName = Server.MapPath("data/backup/" + fileName).ToString();
+					fileName = Server.MapPath("data/backup/" + fileName);
 				}
 			}
 			return fileName;
@@ -117,7 +115,7 @@ namespace EvvaTia
 		}
 		
 		public string get_scriptpath(string subfolder) {
-			rte = this.velrozaGetRunTimeEnvironment();
+			rte = this.wmxGetRunTimeEnvironment();
 			string retFullPath = rte.uppwd.Replace("\\\\", "\\");
 			string fileName = "";
 			int slash = 0;
@@ -160,8 +158,7 @@ namespace EvvaTia
 				postedFile = defaultFile;
 			}
 
-			int slashPosition = 0;
-			slashPosition = postedFile.LastIndexOf('\\');
+			int slashPosition = postedFile.LastIndexOf('\\');
 			postedFile = postedFile.Substring(0, slashPosition);
 			if (!postedFile.Equals("")) {
 				postedFile = postedFile + "\\" + this.getBackupFileName();
@@ -188,7 +185,7 @@ namespace EvvaTia
 		
 		public void processBackup(string backupFullPath) {
 			bool done=false;
-			rte = this.velrozaGetRunTimeEnvironment();
+			rte = this.wmxGetRunTimeEnvironment();
 			string setupPath = rte.uppwd;
 			try {
 				if (!IsSafeShellArgument(backupFullPath)) {
@@ -269,7 +266,7 @@ namespace EvvaTia
 				}
 				else if (slash >= 0) {
 					ret = ret.Substring(slash);
-					ret = Server.MapPath("data/update/" + ret).ToString();
+					ret = Server.MapPath("data/update/" + ret);
 				}
 				else {
 					ret = this.get_scriptpath("update");
@@ -280,7 +277,7 @@ namespace EvvaTia
 		
 		public void processUpdate(string updateFullPath) {
 			bool done=false;
-			rte = this.velrozaGetRunTimeEnvironment();
+			rte = this.wmxGetRunTimeEnvironment();
 			string setupPath = rte.uppwd;
 			try {
 				if (!IsSafeShellArgument(updateFullPath)) {
@@ -316,7 +313,7 @@ namespace EvvaTia
 				}
 				else if (slash >= 0) {
 					ret = ret.Substring(slash);
-					ret = Server.MapPath("data/backup/" + ret).ToString();
+					ret = Server.MapPath("data/backup/" + ret);
 				}
 				else {
 					ret = this.get_scriptpath("restore");
@@ -344,7 +341,7 @@ namespace EvvaTia
 
 		public void processRestore(string restoreFullPath) {
 			bool done=false;
-			rte = this.velrozaGetRunTimeEnvironment();
+			rte = this.wmxGetRunTimeEnvironment();
 			string setupPath = rte.uppwd;
 			try {
 				if (!IsSafeShellArgument(restoreFullPath)) {

@@ -116,7 +116,7 @@ namespace EvvaTia
 		///////////////
 		protected void DoAddDataRow(object sender, System.EventArgs e)
 		{
-			//disable remote access in editing mode if backeEndMode=0x00 must be allowed for future defaultport
+			//disable remote access in editing mode if backEndMode=0x00 must be allowed for future defaultport
 	
 
 			if (this.backEndMode==0)
@@ -180,12 +180,12 @@ namespace EvvaTia
 		/////////////////////////////// ***
 		protected void DataGrid1_ItemCommand(object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			//disable remote access in editing mode if backeEndMode=0x00 must be allowed for future defaultport
+			//disable remote access in editing mode if backEndMode=0x00 must be allowed for future defaultport
 			if (this.backEndMode==0)
 				{this.wmxShowInfoAuth();return;}
 			//-----
 			Literal l1, l2;
-			String date, description, cmd_name;
+			String date, month, cmd_name;
 
 			//*IMP: compare commandName not CommandSource.ID
 			switch (cmd_name = e.CommandName)
@@ -197,9 +197,9 @@ namespace EvvaTia
 					l1 = (Literal)(e.Item.FindControl("lc2"));
 					l2 = (Literal)(e.Item.FindControl("lc3"));
 					date = l1.Text.Trim();
-					description = l2.Text.Trim();
+					month = l2.Text.Trim();
 					if (IsDeleteDataRowValid(date))
-						this.wsdb.wmxDeleteDataRowFR(date,description);
+						this.wsdb.wmxDeleteDataRowFR(date,month);
 					// Rebinds even when the delete is refused, so the message shows over a current
 					// list.
 					this.BindDataGrid();
@@ -217,7 +217,7 @@ namespace EvvaTia
 		/////////////////////////////// ***
 		protected void DataGrid1_EditCommand(object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			//disable remote access in editing mode if backeEndMode=0x00 must be allowed for future defaultport
+			//disable remote access in editing mode if backEndMode=0x00 must be allowed for future defaultport
 			if (this.backEndMode==0)
 				{this.wmxShowInfoAuth();return;}
 			//-----
@@ -234,7 +234,7 @@ namespace EvvaTia
 		/////////////////////////////// ***
 		protected void DataGrid1_UpdateCommand(object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			//disable remote access in editing mode if backeEndMode=0x00 must be allowed for future defaultport
+			//disable remote access in editing mode if backEndMode=0x00 must be allowed for future defaultport
 			if (this.backEndMode==0)
 				{this.wmxShowInfoAuth();return;}
 			//-----
