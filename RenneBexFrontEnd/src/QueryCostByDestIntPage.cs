@@ -69,7 +69,6 @@ namespace RenneBexFrontEnd
 
 		public void OnChangedPais(Object sender, EventArgs e)
 		{
-			String strPais = pais.Text;
 		}
 
 		public void Button1_Click(Object sender, EventArgs e)
@@ -93,7 +92,6 @@ namespace RenneBexFrontEnd
 
 			String station = wsdb.wmxCreateTestDataRecord(strNumber_dialed);
 
-			String submit = submit_button.Text;
 			WebServiceQueryString WSQs = new WebServiceQueryString();
 			WSQs.func = funcValue;
 			WSQs.date_opt = "today";
@@ -105,7 +103,7 @@ namespace RenneBexFrontEnd
 			WSQs.station = station;
 			WSQs.call_type = "";
 			WSQs.sort_by = "";
-			WSQs.submit = submit;
+			WSQs.submit = submit_button.Text;
 
 			String strurl = wsdb.wmxGetRedirectURL(WSQs);
 

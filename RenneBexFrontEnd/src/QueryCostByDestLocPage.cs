@@ -69,7 +69,6 @@ namespace RenneBexFrontEnd
 
 		public void OnChangedCiudad(Object sender, EventArgs e)
 		{
-			String city = ciudad.Text;
 		}
 
 		public void Button1_Click(Object sender, EventArgs e)
@@ -94,7 +93,6 @@ namespace RenneBexFrontEnd
 
 			String station = wsdb.wmxCreateTestDataRecord(strNumber_dialed);
 
-			String submit = submit_button.Text;
 			WebServiceQueryString WSQs = new WebServiceQueryString();
 			WSQs.func = funcValue;
 			WSQs.date_opt = "today";
@@ -106,7 +104,7 @@ namespace RenneBexFrontEnd
 			WSQs.station = station;
 			WSQs.call_type = "";
 			WSQs.sort_by = "";
-			WSQs.submit = submit;
+			WSQs.submit = submit_button.Text;
 
 			String strurl = wsdb.wmxGetRedirectURL(WSQs);
 

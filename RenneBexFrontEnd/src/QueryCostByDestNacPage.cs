@@ -98,7 +98,6 @@ namespace RenneBexFrontEnd
 
 			String station = wsdb.wmxCreateTestDataRecord(strNumber_dialed);
 
-			String submit = submit_button.Text;
 			WebServiceQueryString WSQs = new WebServiceQueryString();
 			WSQs.func = funcValue;
 			WSQs.date_opt = "today";
@@ -110,7 +109,7 @@ namespace RenneBexFrontEnd
 			WSQs.station = station;
 			WSQs.call_type = "";
 			WSQs.sort_by = "";
-			WSQs.submit = submit;
+			WSQs.submit = submit_button.Text;
 
 			String strurl = wsdb.wmxGetRedirectURL(WSQs);
 
