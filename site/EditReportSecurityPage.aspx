@@ -14,8 +14,8 @@
           <EditItemTemplate><asp:Literal ID="Literal1" runat="server" Text='<%# Eval("report_name") %>' /></EditItemTemplate>
         </asp:TemplateColumn>
         <asp:TemplateColumn HeaderText="Nivel de seguridad">
-          <ItemTemplate><%# velrozaGetReportSecurityLevel(Eval("report_security").ToString()) %></ItemTemplate>
-          <EditItemTemplate><asp:DropDownList ID="ddNS" runat="server" DataSource='<%# velrozaGetReportSecurityLevels() %>' DataTextField="dd_text" DataValueField="dd_value" SelectedValue='<%# Eval("report_security") %>' /></EditItemTemplate>
+          <ItemTemplate><%# wmxGetReportSecurityLevel(Eval("report_security").ToString()) %></ItemTemplate>
+          <EditItemTemplate><asp:DropDownList ID="ddNS" runat="server" DataSource='<%# wmxGetReportSecurityLevels() %>' DataTextField="dd_text" DataValueField="dd_value" SelectedValue='<%# Eval("report_security") %>' /></EditItemTemplate>
         </asp:TemplateColumn>
         <asp:EditCommandColumn EditText="Editar" UpdateText="Guardar" CancelText="Cancelar" />
         <asp:TemplateColumn>

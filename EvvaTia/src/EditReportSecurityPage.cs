@@ -78,15 +78,15 @@ namespace EvvaTia {
 		protected void BindDataGrid() {
 			DataGrid1.DataSource = wsdb.wmxGetReportSecurityDataTable();
 			DataGrid1.DataBind();
-			dd_tb4.DataSource = velrozaGetReportSecurityLevels();
+			dd_tb4.DataSource = wmxGetReportSecurityLevels();
 			dd_tb4.DataBind();
 		}
 		
-		public DataTable velrozaGetReportSecurityLevels() {
+		public DataTable wmxGetReportSecurityLevels() {
 			return wsdb.wmxGetDropDownDataTable("gu_seguridad");
 		}
 
-		public string velrozaGetReportSecurityLevel(string report_security) {
+		public string wmxGetReportSecurityLevel(string report_security) {
 			return wsdb.wmxGetReportSecurityLevelString(report_security);
 		}
 
