@@ -3602,17 +3602,17 @@ namespace WSClassLibrary
             string redirectStr = null;
 
             string s_rate_system;
-            bool usePrivefenRate;
+            bool useDtlRate;
 
             try
             {
 
                 s_rate_system = wmGetSettingValue("cdx_rate_system");
 
-                usePrivefenRate = false;
+                useDtlRate = false;
                 if (s_rate_system.Equals("DTL"))
                 {
-                    usePrivefenRate = true;
+                    useDtlRate = true;
                 }
 
 
@@ -3631,7 +3631,7 @@ namespace WSClassLibrary
                     string str_submit = "&submit=" + qs.submit.Replace(' ', '_');
 
                     string strPageName = "cdxrep41.aspx";
-                    if (usePrivefenRate)
+                    if (useDtlRate)
                     {
                         strPageName = "cdxreq41.aspx";
                     }
@@ -3642,7 +3642,7 @@ namespace WSClassLibrary
                     {
                         string str_group_id = "&group_id=" + qs.group_id;
                         strPageName = "cdxrep43.aspx";
-                        if (usePrivefenRate)
+                        if (useDtlRate)
                         {
                             strPageName = "cdxreq43.aspx";
                         }
@@ -3660,7 +3660,7 @@ namespace WSClassLibrary
                     string str_submit = "&submit=" + qs.submit;
 
                     string myPageName = "cdxrep51.aspx";
-                    if (usePrivefenRate)
+                    if (useDtlRate)
                     {
                         myPageName = "cdxreq51.aspx";
                     }
@@ -3686,17 +3686,17 @@ namespace WSClassLibrary
             string redirectStr = null;
 
             string s_rate_system;
-            bool usePrivefenRate;
+            bool useDtlRate;
 
             try
             {
 
                 s_rate_system = wmGetSettingValue("cdx_rate_system");
 
-                usePrivefenRate = false;
+                useDtlRate = false;
                 if (s_rate_system.Equals("DTL"))
                 {
-                    usePrivefenRate = true;
+                    useDtlRate = true;
                 }
 
                 if (qs.func.Equals("group_cost"))
@@ -3707,7 +3707,7 @@ namespace WSClassLibrary
                     string str_submit = "&submit=print_report";
 
                     string myPageName = "cdxrep51.aspx";
-                    if (usePrivefenRate)
+                    if (useDtlRate)
                     {
                         myPageName = "cdxreq51.aspx";
                     }
