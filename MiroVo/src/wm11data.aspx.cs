@@ -33,12 +33,12 @@ namespace MiroVo
 					// habilitar acceso a la vista de monitoreo
 
 			WSClassLibrary.ReportSecurityInfo
-				fei = wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
+				info = wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 
-			if(!fei.b_allowed)
+			if(!info.b_allowed)
 			{
 				ths.wmxShowInfoAuth();
-				return fei;
+				return info;
 			}
 
 			if (!ths.Page.IsPostBack)
@@ -46,7 +46,7 @@ namespace MiroVo
 				ths.BindDataGrid();
 			}
 
-			return fei;
+			return info;
 		}
 		#endregion
 

@@ -225,12 +225,12 @@ namespace MiroVo
 			// checar procesamiento del back-end
 
 			WSClassLibrary.ReportSecurityInfo
-				fei = wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
+				info = wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 
-			if(!fei.b_allowed)
+			if(!info.b_allowed)
 			{
 				ths.wmxShowInfoAuth();
-				return fei;
+				return info;
 			}
 
 			if (!ths.Page.IsPostBack)
@@ -238,7 +238,7 @@ namespace MiroVo
 				ths.wmxOnInitEnabledContext();
 			}
 
-			return fei;
+			return info;
 		}
 
 
@@ -491,12 +491,12 @@ namespace MiroVo
 			// habilitar acceso a la vista de monitoreo
 
 			WSClassLibrary.ReportSecurityInfo
-				fei = wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
+				info = wsdb.wmxGetReportInfoAuth(ths.Page.Header.NamingContainer.ToString());
 
-			if(!fei.b_allowed)
+			if(!info.b_allowed)
 			{
 				ths.wmxShowInfoAuth();
-				return fei;
+				return info;
 			}
 
 			if (!ths.Page.IsPostBack)
@@ -504,7 +504,7 @@ namespace MiroVo
 				ths.BindDataGrid();
 			}
 
-			return fei;
+			return info;
 		}
 
 		/* <summary>*/
